@@ -1,0 +1,14 @@
+using DriverEasyWPF.Utils.BindableBase;
+
+namespace DriverEasyWPF.Models.Install
+{
+    /// <summary>
+    /// No state or behaviour yet.
+    /// </summary>
+    public class ReadyInstall
+    {
+        public ReadyInstall()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DriverEasyWPF {
+    using System.Windows;
+    
+    
+    /// <summary>
+    /// MainWindowHandler
+    /// </summary>
+    public class MainWindowHandler : ResourceDictionary {
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Forms;
+namespace Belrario.Driver.Core.Download
+{
+    /// <summary>
+    /// 定义非同步点击事件
+    /// </summary>
+    public class MyButton : System.Windows.Forms.Button
+    {
+        /// <summary>
+        /// 点击事件的委托 替换父类的委托
+        /// </summary>
+        public new event EventHandler DoubleClick;
+
+        /// <summary>
+        /// 此次单击开始时间
+        /// </summary>
+        private DateTime beginTime;
+
+        /// <summary>
+        /// True while waiting for the second click of a pair; the first click only records the
+        /// time.
+        /// </summary>
+        private bool doubleClicked;
+
+        /// <summary>
+        /// 初始化单击类
+        /// </summary>
+        public MyButton()
+        {
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            if (doubleClicked)
+            {
+                // A second click later than the system double-click time does not reset the state,
+                // so the next click is compared with the same old start time. DoubleClick throws
+                // if no handler is attached.
+                if ((DateTime.Now - beginTime).TotalMilliseconds < SystemInformation.DoubleClickTime)
+                {
+                    DoubleClick(this, e);
+                    doubleClicked = false;
+                }
+            }
+            else
+            {
+                doubleClicked = true;
+                beginTime = DateTime.Now;
+            }
+
+        }
+
+    }
+
+}

@@ -1,0 +1,22 @@
+using System.IO;
+
+using Belrario.Driver.Core.Zip;
+
+namespace Belrario.DriverInstall.Install.Component
+{
+    public class WinZipFile : CompressedFile
+    {
+        public WinZipFile(FileInfo file)
+            : base(file)
+        {
+        }
+
+        protected override void ExtractFile()
+        {
+        	using(ZipFile zipFile=new ZipFile(FileInfo.FullName))
+        	{
+                zipFile.ExtractAll(ExtractDir.FullName);
+			}
+        }
+    }
+}
