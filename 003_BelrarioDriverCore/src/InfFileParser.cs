@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.IO;
 using Belrario.Driver.Core.Install;
 
-class InfFileParser
+partial class InfParser
 {
     private string filePath;
 
@@ -15,7 +15,7 @@ class InfFileParser
     [DllImport("kernel32", EntryPoint = "WritePrivateProfileString")]
     private static extern long WritePrivateProfileString(string lpAppName, string lpKeyName, string lpString, string lpFileName);
 
-    public InfFileParser(string filePath)
+    public InfParser(string filePath)
     {
         this.filePath = filePath;
     }
@@ -23,7 +23,7 @@ class InfFileParser
     public string ReadValue(string section, string key)
     {
         StringBuilder stringBuilder = new StringBuilder(255);
-        InfFileParser.GetPrivateProfileString(section, key, "", stringBuilder, 255, this.filePath);
+        InfParser.GetPrivateProfileString(section, key, "", stringBuilder, 255, this.filePath);
         string text = stringBuilder.ToString();
         text = this.StripComment(text);
         text = this.ReplaceStringVariable(text);

@@ -31,6 +31,8 @@ namespace Belrario.Driver.Core.Domain
 		/// Setup class GUID used for devices whose class cannot be determined.
 		/// </summary>
 		public static readonly string UNKNOWN_GUID = "{4D36E97E-E325-11CE-BFC1-08002BE10318}";
+		public static readonly string DisplayGuid = "{4D36E968-E325-11CE-BFC1-08002BE10318}";
+		public static readonly string PrinterGuid = "{4D36E979-E325-11CE-BFC1-08002BE10318}";
 
         /// <summary>
         /// Returns non-zero on success; ClassIcon converts the result to an int and treats positive

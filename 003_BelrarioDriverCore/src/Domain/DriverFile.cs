@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Belrario.Driver.Core.Util;
 using System.IO;
-using Belrario.Driver.Core.Update;
 using System.Diagnostics;
 using Belrario.Driver.Core.Scan;
 using System.Windows.Forms;
@@ -705,7 +704,7 @@ namespace Belrario.Driver.Core.Domain
                     CreateElement(document, driverElement, "Name", drv.Name);
                     CreateElement(document, driverElement, "FilePath", drv.FilePath);
                     CreateElement(document, driverElement, "FileSize", drv.FileSize.ToString());
-                    CreateElement(document, driverElement, "Date", drv.Date.ToString("yyyy-MM-dd hh:mm:ss"));
+                    CreateElement(document, driverElement, "Date", drv.Date.ToString("yyyy-MM-dd HH:mm:ss"));
                     CreateElement(document, driverElement, "Version", drv.Version);
                     CreateElement(document, driverElement, "MatchedDeviceId", drv.MatchedDeviceId);
                     CreateElement(document, driverElement, "MatchedDeviceNo", drv.MatchedDeviceNo.ToString());
@@ -739,7 +738,7 @@ namespace Belrario.Driver.Core.Domain
                             XmlElement driverInfoElement = document.CreateElement("Driver");
                             deviceElement.AppendChild(driverInfoElement);
                             CreateElement(document, driverInfoElement, "DateString", drvInfo.DateString);
-                            CreateElement(document, driverInfoElement, "Date", drvInfo.Date.ToString("yyyy-MM-dd hh:mm:ss"));
+                            CreateElement(document, driverInfoElement, "Date", drvInfo.Date.ToString("yyyy-MM-dd HH:mm:ss"));
                             CreateElement(document, driverInfoElement, "DateYMD", drvInfo.DateYMD);
                             CreateElement(document, driverInfoElement, "Desc", drvInfo.Desc);
                             CreateElement(document, driverInfoElement, "Version", drvInfo.Version);
@@ -968,7 +967,7 @@ namespace Belrario.Driver.Core.Domain
                 }
                 // Compared in upper case. PresentDeviceId entries must therefore be stored in
                 // upper case to match.
-                return !DeviceManager.PresentDeviceId.Contains(this.HardwareId.ToUpper());
+                return !Tools.Common.ToolsDeviceManager.PresentDeviceId.Contains(this.HardwareId.ToUpper());
             }
         }
     }

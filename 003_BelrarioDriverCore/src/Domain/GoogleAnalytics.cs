@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Belrario.Driver.Core.Register;
+using License = Belrario.Driver.Core.Register.License;
 using System.IO;
 using System.Net;
 using System.Windows.Forms;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Globalization;
-using Belrario.Driver.Core.Utility;
 using System.Text;
 
 namespace Belrario.Driver.Core.Domain

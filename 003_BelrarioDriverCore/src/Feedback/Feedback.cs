@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Mail;
-using Belrario.Driver.Core.Update;
 using Belrario.Driver.Core.Download;
-using Belrario.Driver.Core.Backup;
 using Belrario.Driver.Core.Register;
 using Belrario.Driver.Core.Domain;
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Belrario.Driver.Core.Download;
-using Belrario.Driver.Core.Backup;
 using Belrario.Driver.Core.Register;
 using Belrario.Driver.Core.Domain;
 using Belrario.Driver.Core.Install;
-using Belrario.Driver.Core.Device;
 using Microsoft.Win32;
 using Belrario.Driver.Core.Util;
 

@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 
-namespace Belrario.DriverInstall.Install.Component
+namespace Belrario.Driver.Core.Install
 {
     public class CabFile : CompressedFile
     {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace Belrario.DriverInstall.Install.Component
+namespace Belrario.Driver.Core.Install
 {
     /// <summary>
     /// 压缩文件

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using Belrario.Driver.Backup;
 using Belrario.Driver.Core.Domain;
 
 namespace Belrario.Driver.Core.Install

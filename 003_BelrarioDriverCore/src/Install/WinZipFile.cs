@@ -2,7 +2,7 @@ using System.IO;
 
 using Belrario.Driver.Core.Zip;
 
-namespace Belrario.DriverInstall.Install.Component
+namespace Belrario.Driver.Core.Install
 {
     public class WinZipFile : CompressedFile
     {

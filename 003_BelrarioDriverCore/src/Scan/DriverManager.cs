@@ -482,7 +482,7 @@ namespace Belrario.Driver.Core.Scan
         /// </summary>
         public IList<NtordeVik> MergeNtordeVik(IList<WUA.WUADriver> windowsUpdateResult, IDictionary<string, Category> classList)
         {
-            int timeout = WUA.GetInstance().ScanTimeOut;
+            bool timeout = WUA.GetInstance().ScanTimeOut;
 
             foreach (Category category in classList.Values)
             {
