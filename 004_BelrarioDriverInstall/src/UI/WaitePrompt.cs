@@ -17,7 +17,7 @@ namespace Belrario.DriverInstall.UI
 		{
 			InitializeComponent();
 			
-			if (Belrario.DriverInstall.UI.About.GetInstance().ProductName.ToLower().Equals("drivernavigator"))
+			if (Belrario.DriverInstall.About.GetInstance().ProductName.ToLower().Equals("drivernavigator"))
 			{
 				this.ProductStyle = Belrario.DriverInstall.UI.Dialog.DialogTemplete.FormStyle.DN;
 			}

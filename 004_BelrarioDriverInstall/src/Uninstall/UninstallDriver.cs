@@ -9,6 +9,8 @@ using System.ComponentModel;
 using Belrario.Driver.Backup;
 using System.Xml;
 using Belrario.Driver.Backup.Encryption;
+using Belrario.Driver.Core.Domain;
+using Belrario.Driver.Core.Tools.Common;
 
 namespace Belrario.DriverInstall.Uninstall
 {
@@ -127,7 +129,7 @@ namespace Belrario.DriverInstall.Uninstall
             string strError = "";
 
             //开始卸载
-            if (!DeviceManager.Remove(_hardwareID))
+            if (!ToolsDeviceManager.Remove(_hardwareID))
             {
                 // The Err: prefix marks a language key rather than a raw code. The completion
                 // handler strips it before the lookup.
@@ -215,7 +217,7 @@ namespace Belrario.DriverInstall.Uninstall
             resultDocument.Save(resultFileName);
 
             //启动驱动设备重新扫描进程
-            DeviceManager.Rescan();
+            ToolsDeviceManager.Rescan();
 
             //提示卸载是否成功
             if (_uninstallResult.IsSucceed)

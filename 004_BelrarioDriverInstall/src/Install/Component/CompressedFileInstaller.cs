@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Diagnostics;
 using Belrario.Driver.Core.Domain;
-using Belrario.Driver.Core.Utilities;
+using Belrario.Driver.Core.Install;
 
 namespace Belrario.DriverInstall.Install.Component
 {

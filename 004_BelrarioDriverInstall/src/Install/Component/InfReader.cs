@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
+using Belrario.Driver.Core.Install;
 
 namespace Belrario.DriverInstall.Install.Component
 {

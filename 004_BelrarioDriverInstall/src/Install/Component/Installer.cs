@@ -1,4 +1,5 @@
 using Belrario.Driver.Core.Domain;
+using Belrario.Driver.Core.Install;
 
 namespace Belrario.DriverInstall.Install.Component
 {
