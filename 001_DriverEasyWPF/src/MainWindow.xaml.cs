@@ -17,7 +17,6 @@ using System.Windows.Threading;
 using DriverEasyWPF.Models.ServerConfig;
 using DriverEasyWPF.Utils;
 using DriverEasyWPF.ViewModels;
-using DriverEasyWPF.ViewModels.Commands;
 using DriverEasyWPF.Views;
 using Belrario.Driver.Core.Download;
 using Belrario.Driver.Core.Domain;

@@ -132,7 +132,7 @@ namespace DriverEasyWPF
             {
                 // Parse failures are reported and not rethrown, so startup continues with partial
                 // options.
-                GoogleAnalytics.ExceptionAnalytics(UIUtil.GetFormatVersionForStartup(), Utility.get_inner_excetion_message(ex));               
+                GoogleAnalytics.ExceptionAnalytics(UIUtil.GetFormatVersionForStartup(), Utility.get_inner_excetion_message(ex), 0);               
             }
         }
 

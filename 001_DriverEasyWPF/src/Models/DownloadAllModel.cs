@@ -1,4 +1,3 @@
-using DriverEasyWPF.Utils.BindableBase;
 using DriverEasyWPF.ViewModels;
 using System.Windows;
 

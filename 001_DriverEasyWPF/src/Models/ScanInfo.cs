@@ -1,4 +1,3 @@
-using Belrario.Driver.Core.ScanCheck;
 
 namespace DriverEasyWPF.Models
 {

@@ -2,7 +2,7 @@ namespace DriverEasyWPF.Models
 {
     using DriverEasyWPF.ViewModels;
     using Belrario.Driver.Core.Domain;
-    using Belrario.Driver.Core.Devices;
+    using NotificationObject = DriverEasyWPF.ViewModels.NotificationObject;
     using System.Windows.Controls;
 using System.Windows.Media.Animation;
 

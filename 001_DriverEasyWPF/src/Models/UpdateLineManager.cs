@@ -1,7 +1,7 @@
 using DriverEasyWPF.ViewModels;
 using System.Windows;
 using Belrario.Driver.Core.Domain;
-using DriverEasyWPF.Descriptions;
+using NotificationObject = DriverEasyWPF.ViewModels.NotificationObject;
 
 namespace DriverEasyWPF.Models
 {

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DriverEasyWPF.ViewModels;
-using DriverEasyWPF.Data;
 using Belrario.Driver.Core.Util;
 using System.Xml.Linq;
 using System.Globalization;
 using Belrario.Driver.Core.Domain;
+using NotificationObject = DriverEasyWPF.ViewModels.NotificationObject;
 
 namespace DriverEasyWPF.Models
 {

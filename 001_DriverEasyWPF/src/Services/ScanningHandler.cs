@@ -11,6 +11,7 @@ using DriverEasyWPF.Utils;
 using System.ComponentModel;
 using System.Windows;
 using Belrario.Driver.Core.Download;
+using ProgressChangedEventArgs = System.ComponentModel.ProgressChangedEventArgs;
 
 
 namespace DriverEasyWPF.Services

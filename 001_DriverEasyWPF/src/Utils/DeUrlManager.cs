@@ -1,7 +1,4 @@
 using DriverEasyWPF.Models;
-using DriverEasyWPF.Models.AdModel.Network;
-using DriverEasyWPF.Models.AdModel.Standalone;
-using Belrario.Driver.Config;
 
 namespace DriverEasyWPF.Utils
 {

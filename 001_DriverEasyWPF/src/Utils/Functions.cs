@@ -1,4 +1,3 @@
-using DriverEasyWPF.Common;
 using DriverEasyWPF.ViewModels;
 using System;
 using System.Collections.ObjectModel;

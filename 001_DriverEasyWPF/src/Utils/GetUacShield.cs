@@ -43,7 +43,7 @@ namespace DriverEasyWPF.Utils
         public static extern Int32 SHGetStockIconInfo(SHSTOCKICONID siid,
             SHGSI uFlags, ref SHSTOCKICONINFO psii);
 
-        public BitmapSource Bitmap2Bitmap()
+        public BitmapSource GetShield()
         {
             BitmapSource shieldSource = null;
             // SHGetStockIconInfo needs major version 6 or later. Older systems fall back to

@@ -3,9 +3,7 @@ using System.Windows;
 using System.Globalization;
 using System.Windows.Controls.Primitives;
 using DriverEasyWPF.ViewModels;
-using DriverEasyWPF.Models.DialogModel;
 using System.Windows.Controls;
-using Belrario.Driver.Common;
 
 namespace DriverEasyWPF.Utils
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;//ProgressBar
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using Belrario.Driver.Common;
 
 namespace DriverEasyWPF.Utils
 {

@@ -1,8 +1,5 @@
 using DriverEasyWPF.Commands;
-using DriverEasyWPF.Helpers;
 using Belrario.Driver;
-using Belrario.Driver.Have;
-using Belrario.Driver.NotHave;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;

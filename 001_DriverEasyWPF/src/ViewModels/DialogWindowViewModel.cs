@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Belrario.Driver.Core.Protocol;
 using Belrario.Driver.Core.Register;
 using DriverEasyWPF.Utils;
 using System.Windows;
@@ -12,7 +11,6 @@ using DriverEasyWPF.Services.Register;
 using DriverEasyWPF.Commands;
 using DriverEasyWPF.Views;
 using DriverEasyWPF.Models;
-using DriverEasyWPF.Handlers;
 
 namespace DriverEasyWPF.ViewModels
 {

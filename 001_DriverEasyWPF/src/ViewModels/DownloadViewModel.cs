@@ -14,7 +14,6 @@ using Belrario.Driver.Core.Domain;
 using DriverEasyWPF.Commands;
 using System.Windows.Threading;
 using DriverEasyWPF.Services;
-using DriverEasyWPF.Resources;    
 using DriverEasyWPF.Views;
 using System.Windows.Interop;
 using System.Reflection;

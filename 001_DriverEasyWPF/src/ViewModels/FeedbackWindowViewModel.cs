@@ -1,9 +1,8 @@
 using DriverEasyWPF.Commands;
-using DriverEasyWPF.Messages;
 using DriverEasyWPF.Utils;
 using DriverEasyWPF.Views;
 using Belrario.Driver.Core.Feedback;
-using Belrario.Driver.Core.Feedback.FormUpload;
+using static Belrario.Driver.Core.Feedback.FormUpload;
 using Belrario.Driver.Core.Register;
 using Belrario.Driver.Core.Util;
 using Microsoft.Win32;
@@ -17,6 +16,7 @@ using System.Windows.Threading;
 using Belrario.Driver.Core.Domain;
 using System.ComponentModel;
 using System.Diagnostics;
+using License = Belrario.Driver.Core.Register.License;
 
 namespace DriverEasyWPF.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using Belrario.Driver.Core.Domain;
 using DriverEasyWPF.Models;
 using DriverEasyWPF.Commands;
-using Belrario.Driver.Core.Protocol;
 using DriverEasyWPF.Views;
 
 namespace DriverEasyWPF.ViewModels

@@ -1,7 +1,6 @@
 using System;
 using DriverEasyWPF.Commands;
 using Belrario.Driver.Core;
-using Belrario.Driver.Core.Scan.Collector;
 using Belrario.Driver.Core.Util;
 using Belrario.Driver.Core.Install;
 using Belrario.Driver.Core.Restore;
@@ -12,7 +11,6 @@ using System.Diagnostics;
 using System.Windows.Threading;
 using DriverEasyWPF.Services.RestorePoint;
 using Belrario.Driver.Core.Domain;
-using DriverEasyWPF.Messages;
 using DriverEasyWPF.Views;
 
 namespace DriverEasyWPF.ViewModels

@@ -1,5 +1,4 @@
 using DriverEasyWPF.Commands;
-using DriverEasyWPF.Helpers;
 using DriverEasyWPF.Models;
 using DriverEasyWPF.Services;
 using System;

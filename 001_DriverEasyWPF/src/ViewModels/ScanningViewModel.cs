@@ -1,5 +1,4 @@
 using DriverEasyWPF.Commands;
-using DriverEasyWPF.Helpers;
 using DriverEasyWPF.Services;
 
 namespace DriverEasyWPF.ViewModels

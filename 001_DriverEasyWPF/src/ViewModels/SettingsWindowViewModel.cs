@@ -31,8 +31,6 @@ using DriverEasyWPF.Commands;
 using DriverEasyWPF.Models;
 using DriverEasyWPF.Utils;
 using DriverEasyWPF.Views;
-using Belrario.Driver.Core.Analytic.Domain;
-using Belrario.Driver.Core.Network;
 using System.Net;
 #endregion
 

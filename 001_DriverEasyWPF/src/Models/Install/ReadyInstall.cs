@@ -1,4 +1,3 @@
-using DriverEasyWPF.Utils.BindableBase;
 
 namespace DriverEasyWPF.Models.Install
 {

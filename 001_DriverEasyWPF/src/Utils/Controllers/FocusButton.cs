@@ -4,8 +4,6 @@ using DriverEasyWPF.Models;
 using Belrario.Driver.Core.Util;
 using Belrario.Driver.Core.Domain;
 using DriverEasyWPF.ViewModels;
-using DriverEasyWPF.Data;
-using DriverEasyWPF.Utils.Converters;
 using DriverEasyWPF.Utils.Controllers.GoogleAnalytics;
 
 namespace DriverEasyWPF.Utils.Controllers

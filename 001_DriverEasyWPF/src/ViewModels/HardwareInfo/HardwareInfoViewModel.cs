@@ -3,10 +3,10 @@ using DriverEasyWPF.Utils.CPUID;
 using System;
 using System.Timers;
 using System.Windows;
-using Belrario.Driver.Core.Computer.Hardware;
 using Belrario.Driver.Core.Computer;
 using Belrario.Driver.Core.Util;
 using Belrario.Driver.Core.Domain;
+using Memory = DriverEasyWPF.Models.HardwareInfo.Memory;
 
 namespace DriverEasyWPF.ViewModels.HardwareInfo
 {

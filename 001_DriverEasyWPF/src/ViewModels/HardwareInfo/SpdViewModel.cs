@@ -1,5 +1,4 @@
 using DriverEasyWPF.Commands;
-using DriverEasyWPF.Interface;
 using DriverEasyWPF.Models;
 using DriverEasyWPF.Models.HardwareInfo;
 using System.Collections.Generic;
