@@ -4,8 +4,8 @@ using DriverEasyWPF.Models.ServerConfig;
 namespace DriverEasyWPF
 {
     /// <summary>
-    /// The program's start: reads its arguments and starts fetching the server settings before
-    /// MainWindow opens.
+    /// The program's start: reads its arguments, starts fetching the server settings, then opens
+    /// MainWindow, which as the first window is the main window.
     /// </summary>
     public partial class App : Application
     {
@@ -18,6 +18,7 @@ namespace DriverEasyWPF
             }
             ServerConfig.GetInstance().AsyncInit();
             base.OnStartup(e);
+            new MainWindow().Show();
         }
     }
 }

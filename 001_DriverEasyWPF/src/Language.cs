@@ -6,7 +6,7 @@ using Belrario.Driver.Core.Domain;
 namespace DriverEasyWPF
 {
     /// <summary>
-    /// The program's texts in one language: a ResourceDictionary of strings in Languages/, one file
+    /// The program's texts in one language: a ResourceDictionary of strings in src/Languages/, one file
     /// per language name ("en", "de" ...). A key that the current language lacks is looked up in
     /// English, and a key that English lacks too is shown as it is.
     /// </summary>
@@ -77,7 +77,7 @@ namespace DriverEasyWPF
         {
             try
             {
-                return (ResourceDictionary)Application.LoadComponent(new Uri("/DriverEasyWPF;component/Languages/" + langName + ".xaml", UriKind.Relative));
+                return (ResourceDictionary)Application.LoadComponent(new Uri("/DriverEasyWPF;component/src/Languages/" + langName + ".xaml", UriKind.Relative));
             }
             catch (IOException)
             {
