@@ -25,6 +25,7 @@ using Belrario.Driver.Core.Scan;
 using Belrario.Driver.Core.Tools.Common;
 using Microsoft.Win32;
 using DriverEasyWPF.Services;
+using License = Belrario.Driver.Core.Register.License;
 
 namespace DriverEasyWPF
 {
@@ -43,6 +44,8 @@ namespace DriverEasyWPF
         private MainWindowViewModel mainWindowViewModel = null;
         private ScanManager scanManager = null;
         private ScanningHandler scanningHandler = null;
+
+        public BusyDecorator busyDecorator_0 { get { return busyDecorator; } }
 
         /// <summary>
         /// 用于判断硬件信息按钮是否点击过
@@ -411,7 +414,7 @@ namespace DriverEasyWPF
 			}
 
 			StringBuilder message = new StringBuilder();
-			message.AppendFormat(Language.GetInstance().GetInfoByKey("ConfirmUpdate"), UIUtil.GetProductName(), newestVersion);
+			message.AppendFormat(DriverEasyWPF.Language.GetInstance().GetInfoByKey("ConfirmUpdate"), UIUtil.GetProductName(), newestVersion);
             CMessageBoxResult result =CMessageBox.ShowDecorator(message.ToString(), "Upgrade", CMessageBoxButton.YesNo,
                 CMessageBoxImage.Information, CMessageBoxDefaultButton.Yes, this, busyDecorator);
             if (result.Equals(CMessageBoxResult.Yes))

@@ -52,7 +52,7 @@ namespace DriverEasyWPF.Utils.CPUID
 
         public bool IS_I_DEFINED(uint uValue)
         {
-            return uValue != I_UNDEFINED_VALUE;
+            return (int)uValue != I_UNDEFINED_VALUE;
         }
 
         public bool IS_I_DEFINED(short sValue)
@@ -62,7 +62,7 @@ namespace DriverEasyWPF.Utils.CPUID
 
         public bool IS_I_DEFINED(ushort usValue)
         {
-            return usValue != I_UNDEFINED_VALUE;
+            return (int)usValue != I_UNDEFINED_VALUE;
         }
 
         public bool IS_I_DEFINED(sbyte sbValue)
@@ -72,7 +72,7 @@ namespace DriverEasyWPF.Utils.CPUID
 
         public bool IS_I_DEFINED(byte bValue)
         {
-            return bValue != I_UNDEFINED_VALUE;
+            return (int)bValue != I_UNDEFINED_VALUE;
         }
 
         public string GetNorthBridgeVendor()

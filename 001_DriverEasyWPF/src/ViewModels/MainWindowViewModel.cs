@@ -29,6 +29,7 @@ using Belrario.Driver.Core;
 using DriverEasyWPF.ViewModels.HardwareInfo;
 using System.Linq.Expressions;
 using License = Belrario.Driver.Core.Register.License;
+using Device = Belrario.Driver.Core.Domain.Device;
 
 
 namespace DriverEasyWPF.ViewModels
@@ -655,7 +656,7 @@ namespace DriverEasyWPF.ViewModels
             ClickMoreCommand.ExecuteAction = ClickMore;
 
             GoRegisterCommand = new DelegateCommand();
-            GoRegisterCommand.ExecuteAction = GoRegister;
+            GoRegisterCommand.ExecuteAction = ClickRegister;
 
             ClickSettingsCommand = new DelegateCommand();
             ClickSettingsCommand.ExecuteAction = ClickSettings;

@@ -150,7 +150,7 @@ namespace DriverEasyWPF.ViewModels
                 File.Delete(localFilePath);
             }
 
-            downloadHelper = new DownloadHelper(_setupUrl, localFilePath, ServerConfig.ServerConfig.GetInstance().VariantSpeedLimit, null, null);
+            downloadHelper = new DownloadHelper(_setupUrl, localFilePath, Models.ServerConfig.ServerConfig.GetInstance().VariantSpeedLimit, null, null);
             downloadHelper.ProgressChanged += new ProgressChangedEventHandler(downloadHelper_ProgressChanged);
             downloadHelper.Completed += new CompletedEventHandler(downloadHelper_Completed);
             //开始下载

@@ -44,7 +44,7 @@ namespace DriverEasyWPF.Views
 		public string messagebox_title
 		{
 			get { return this.txtTitle.Text; }
-			set { this.txtTitle.Text = Language.GetInstance().GetInfoByKey(value); }
+			set { this.txtTitle.Text = DriverEasyWPF.Language.GetInstance().GetInfoByKey(value); }
 		}
 
 		public double TitleFontSize
