@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Win32;
 
 namespace Belrario.Driver.Core.Domain
 {
@@ -34,6 +35,39 @@ namespace Belrario.Driver.Core.Domain
         public bool IsUnpluged
         {
             get { return !IsPlug; }
+        }
+
+        /// <summary>
+        /// Whether the device's driver can be rolled back; set by whoever asked can_rollback.
+        /// </summary>
+        public bool Can_Rollback { get; set; }
+
+        /// <summary>
+        /// The name to show: the friendly name, or the description when there is none.
+        /// </summary>
+        public string GetReadableName()
+        {
+            return string.IsNullOrEmpty(FriendlyName) ? Desc : FriendlyName;
+        }
+
+        /// <summary>
+        /// True when Windows keeps the previous driver of the device (its instance ID, as in LocationOfReg): a key
+        /// under Software\Microsoft\Windows\CurrentVersion\Reinstall whose DeviceInstanceIds names the device.
+        /// </summary>
+        public static bool can_rollback(string locationOfReg)
+        {
+            using (RegistryKey reinstall = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Reinstall"))
+            {
+                if (reinstall == null) return false;
+                foreach (string name in reinstall.GetSubKeyNames())
+                {
+                    using (RegistryKey backup = reinstall.OpenSubKey(name))
+                    {
+                        if (Contains(backup.GetValue("DeviceInstanceIds") as string[], locationOfReg)) return true;
+                    }
+                }
+            }
+            return false;
         }
 
         /// <summary>

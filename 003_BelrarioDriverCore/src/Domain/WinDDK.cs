@@ -70,6 +70,42 @@ namespace Belrario.Driver.Core.Domain
         [DllImport("cfgmgr32.dll")]
         public static extern int CM_Reenumerate_DevNode(int devInst, int flags);
 
+        [DllImport("setupapi.dll", SetLastError = true)]
+        private static extern IntPtr SetupDiCreateDeviceInfoList(IntPtr classGuid, IntPtr hwndParent);
+
+        [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        private static extern bool SetupDiOpenDeviceInfo(IntPtr deviceInfoSet, string deviceInstanceId, IntPtr hwndParent, uint openFlags, ref SP_DEVINFO_DATA deviceInfoData);
+
+        [DllImport("newdev.dll", SetLastError = true)]
+        private static extern bool DiRollbackDriver(IntPtr deviceInfoSet, ref SP_DEVINFO_DATA deviceInfoData, IntPtr hwndParent, uint flags, out bool needReboot);
+
+        private const uint ROLLBACK_FLAG_NO_UI = 0x1;
+
+        /// <summary>
+        /// Puts back the previous driver of the device with this instance ID. Returns 0 on success, else the
+        /// Win32 error: 259 (ERROR_NO_MORE_ITEMS) when Windows keeps no previous driver.
+        /// </summary>
+        public static int RollBackDriver(string deviceInstanceId, out bool needRestart)
+        {
+            needRestart = false;
+            IntPtr info = SetupDiCreateDeviceInfoList(IntPtr.Zero, IntPtr.Zero);
+            if (info == INVALID_HANDLE_VALUE)
+                return Marshal.GetLastWin32Error();
+            try
+            {
+                SP_DEVINFO_DATA infoData = new SP_DEVINFO_DATA();
+                infoData.cbSize = (uint)Marshal.SizeOf(infoData);
+                if (!SetupDiOpenDeviceInfo(info, deviceInstanceId, IntPtr.Zero, 0, ref infoData)
+                    || !DiRollbackDriver(info, ref infoData, IntPtr.Zero, ROLLBACK_FLAG_NO_UI, out needRestart))
+                    return Marshal.GetLastWin32Error();
+                return 0;
+            }
+            finally
+            {
+                SetupDiDestroyDeviceInfoList(info);
+            }
+        }
+
         /// <summary>
         /// The system's text for a Win32 error code.
         /// </summary>

@@ -22,6 +22,15 @@ namespace Belrario.Driver.Core.Domain
         }
 
         /// <summary>
+        /// Writes the folder's files, with their paths below it, into a new archive that replaces any file at zipFilePath.
+        /// </summary>
+        public void CompressDirectory(string directory, string zipFilePath)
+        {
+            File.Delete(zipFilePath);
+            System.IO.Compression.ZipFile.CreateFromDirectory(directory, zipFilePath);
+        }
+
+        /// <summary>
         /// Writes the files, each under its own name, into a new archive that replaces any file at zipFilePath.
         /// </summary>
         public void CompressFileList(string[] filePaths, string zipFilePath)
