@@ -20,6 +20,7 @@ namespace Belrario.Driver.Core.Register
 
         public string Key { get; private set; }
         public string MCKey { get; private set; }
+        private string filePath;
 
         private License()
         {
@@ -49,6 +50,7 @@ namespace Belrario.Driver.Core.Register
         private static License Load(string filePath)
         {
             License license = new License();
+            license.filePath = filePath;
             try
             {
                 XmlDocument document = new XmlDocument();
@@ -60,6 +62,23 @@ namespace Belrario.Driver.Core.Register
             {
             }
             return license;
+        }
+
+        /// <summary>
+        /// Keeps what the register server answered: the key it accepted and its machine key, or empty
+        /// strings for a key it refused. Only RegisterManager calls it, with the server's answer.
+        /// </summary>
+        internal void Save(string key, string mcKey)
+        {
+            XmlDocument document = new XmlDocument();
+            XmlElement root = document.CreateElement("License");
+            document.AppendChild(root);
+            root.AppendChild(document.CreateElement("Key")).InnerText = key;
+            root.AppendChild(document.CreateElement("MCKey")).InnerText = mcKey;
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+            File.WriteAllText(filePath, Encryption.Encrypt(document.OuterXml));
+            Key = key;
+            MCKey = mcKey;
         }
 
         /// <summary>
