@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Drawing;
+using Belrario.Driver.Core.Domain;
 
 namespace Belrario.Driver.Core.Tools.Common
 {
@@ -9,6 +11,22 @@ namespace Belrario.Driver.Core.Tools.Common
     {
         public string ClassGuid;
         public IList<ToolsDriver> DriverList = new List<ToolsDriver>();
+
+        /// <summary>
+        /// The class's name for people, from its key under Control\Class.
+        /// </summary>
+        public string ClassFullName
+        {
+            get { return ClassSubkey.GetFullName(ClassGuid); }
+        }
+
+        /// <summary>
+        /// The class's icon, or null.
+        /// </summary>
+        public Icon ClassIcon
+        {
+            get { return ToolsDeviceManager.GetClassIcon(ClassGuid); }
+        }
 
         public static ToolsCategory Create(string classGuid)
         {

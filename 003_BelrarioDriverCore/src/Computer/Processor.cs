@@ -1,0 +1,7 @@
+namespace Belrario.Driver.Core.Computer
+{
+	public class Processor
+	{
+		public string Name = string.Empty;
+	}
+}
