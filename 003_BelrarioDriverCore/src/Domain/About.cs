@@ -21,8 +21,8 @@ namespace Belrario.Driver.Core.Domain
 
         public static string AssemblyTitle
         {
-            // Assembly.GetEntryAssembly is null when called from unmanaged hosts; only Product and
-            // Company guard against that here.
+            // Assembly.GetEntryAssembly is null when called from unmanaged hosts; only Product,
+            // Company and Version guard against that here.
             get
             {
                 // Get all Title attributes on this assembly
@@ -45,6 +45,8 @@ namespace Belrario.Driver.Core.Domain
         {
             get
             {
+                if (Assembly.GetEntryAssembly() == null)
+                    return "";
                 return Assembly.GetEntryAssembly().GetName().Version.ToString();
             }
         }

@@ -109,7 +109,7 @@ namespace Belrario.Driver.Core.Scan
                 catch (Exception e)
                 {
                     result.Exception = e;
-                    result.ExceptionCode = Convert.ToString(Marshal.GetExceptionCode());
+                    result.ExceptionCode = Convert.ToString(e.HResult);
                     // Messages mentioning Base64 get the plain request, the time and the raw
                     // response attached for reporting.
                     if (e.Message != null && e.Message.ToUpper().Contains("BASE") && e.Message.Contains("64"))
@@ -203,7 +203,7 @@ namespace Belrario.Driver.Core.Scan
             catch (Exception e)
             {
                 result.Exception = e;
-                result.ExceptionCode = Convert.ToString(Marshal.GetExceptionCode());
+                result.ExceptionCode = Convert.ToString(e.HResult);
             }
             return result;
         }

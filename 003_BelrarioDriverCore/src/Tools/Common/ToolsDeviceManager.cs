@@ -167,7 +167,7 @@ namespace Belrario.Driver.Core.Tools.Common
         private static readonly string[] deviceClass =
             new string[] { "Root", "SW", "ISAPNP", "HTREE", "STORAGE" };
 
-        private static bool IsContains(string s)
+        internal static bool IsContains(string s)
         {
             foreach (string c in deviceClass)
             {
