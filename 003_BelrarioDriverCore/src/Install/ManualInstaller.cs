@@ -46,6 +46,7 @@ namespace Belrario.Driver.Core.Install
             if (CompressedFile.IsSupportType(driverFile.LocalFilePath))
             {
                 compressedFile = CompressedFile.Create(driverFile.LocalFilePath);
+                compressedFile.Decompress();
                 FileInfo fileInfo = FindSetupFile();
                 if (fileInfo != null)
                 {
