@@ -1,6 +1,6 @@
 /*
  * A stand-in for the Windows device and driver APIs under Mono: setupapi, newdev and cfgmgr32
- * (the device list, driver install and uninstall) and kernel32's private-profile reads (every
+ * (the device list, driver install and uninstall, class descriptions) and kernel32's private-profile reads (every
  * INF read). Only the functions that the project's files call. dllmap entries in the .dll.config
  * beside each assembly point the Windows DLL names at this library.
  *
@@ -147,6 +147,29 @@ BOOL SetupDiDestroyDeviceInfoList(device_set *set)
 {
     free(set);
     return 1;
+}
+
+/* setupapi: a device class's description and icon, which this machine doesn't have. The description is
+   exported under its A and W names only, so that Mono picks the one for the charset each caller declares. */
+
+BOOL SetupDiGetClassDescriptionA(const void *guid, char *description, DWORD size, DWORD *required)
+{
+    if (description && size > 0) description[0] = 0;
+    set_error(ERROR_INVALID_PARAMETER);
+    return 0;
+}
+
+BOOL SetupDiGetClassDescriptionW(const void *guid, unsigned short *description, DWORD size, DWORD *required)
+{
+    if (required) *required = 0;
+    set_error(ERROR_INVALID_PARAMETER);
+    return 0;
+}
+
+BOOL SetupDiLoadClassIcon(const void *guid, void **large_icon, void **mini_icon_index)
+{
+    set_error(ERROR_INVALID_PARAMETER);
+    return 0;
 }
 
 /* setupapi: the driver store */
