@@ -1111,9 +1111,9 @@ namespace DriverEasyWPF.ViewModels
             var viewModel = list[1] as DownloadViewModel;
             bool isRestart = Convert.ToBoolean(list[2]);
 
-            // After an elevated restart the licence dialog is skipped, because the user already
-            // passed this gate before the relaunch.
-            if (!RestartHelper.IsRestart)
+            // After an elevated restart the licence dialog is skipped only while the licence is valid:
+            // the restart's arguments come from the command line and pass no licence check.
+            if (!RestartHelper.IsRestart || !License.Valid)
             {
                 if (!is_pro_or_open_dialog(License, DialogViewModel, window, EntrancePageType.UpdateAll)) return;
             }
@@ -1218,7 +1218,7 @@ namespace DriverEasyWPF.ViewModels
             MainWindow window = windowOwner;
             DownloadViewModel viewModel = this.DownloadViewModel;
 
-            if (!RestartHelper.IsRestart)
+            if (!RestartHelper.IsRestart || !License.Valid)
             {
                 if (!is_pro_or_open_dialog(License, DialogViewModel, window, EntrancePageType.RollbackDriver)) return;
             }
@@ -1327,7 +1327,7 @@ namespace DriverEasyWPF.ViewModels
             MainWindow window = windowOwner;
             DownloadViewModel viewModel = this.DownloadViewModel;
 
-            if (!RestartHelper.IsRestart)
+            if (!RestartHelper.IsRestart || !License.Valid)
             {
                 if (!is_pro_or_open_dialog(License, DialogViewModel, window, EntrancePageType.RollbackDriver)) return;
             }
