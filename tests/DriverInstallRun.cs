@@ -26,6 +26,21 @@ namespace Belrario.Tests
             Environment.SetEnvironmentVariable("BELRARIO_DEVICES", DeviceList);
             Environment.SetEnvironmentVariable("BELRARIO_DRIVER_STORE", Path.Combine(Folder, "store"));
             Environment.SetEnvironmentVariable("BELRARIO_RESTORE_POINTS", Path.Combine(Folder, "restore-points.txt"));
+            // cmd, explorer.exe, unrar.exe and expand.exe, which the installers start.
+            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin"));
+            if (!Environment.GetEnvironmentVariable("PATH").StartsWith(stubs))
+                Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+        }
+
+        /// <summary>
+        /// A network driver's INF for one hardware id, for amd64.
+        /// </summary>
+        public static string Inf(string hardwareId)
+        {
+            return "[Version]\r\nSignature=\"$WINDOWS NT$\"\r\nClass=Net\r\nClassGUID={4d36e972-e325-11ce-bfc1-08002be10318}\r\n" +
+                "Provider=%Mfg%\r\nDriverVer=03/04/2021,10.50.0.0\r\n\r\n[Manufacturer]\r\n%Mfg%=Models,NTamd64\r\n\r\n" +
+                "[Models.NTamd64]\r\n%Desc%=Install, " + hardwareId + "\r\n\r\n[Install]\r\nAddReg=NoReg\r\n\r\n" +
+                "[Strings]\r\nMfg=\"Realtek\"\r\nDesc=\"Realtek Ethernet\"\r\n";
         }
 
         public string DeviceList { get { return Path.Combine(Folder, "devices.txt"); } }

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Belrario.Driver.Core.Domain;
+using Xunit;
+
+namespace Belrario.Tests
+{
+    public class InstallActionTests
+    {
+        private const string Id = "PCI\\VEN_10EC&DEV_8168";
+
+        /// <summary>
+        /// Packs the files into the download and leaves the download's DriverFile.xml in the temp folder, as the main program does.
+        /// </summary>
+        private static void Download(DriverInstallRun run, params string[] files)
+        {
+            string zip = Path.Combine(run.Folder, "net-" + Path.GetFileName(run.Folder) + ".zip");
+            new ZipTool().CompressFileList(files, zip);
+            DriverFile driverFile = new DriverFile { FileName = Path.GetFileName(zip), LocalFilePath = zip };
+            Device device = new Device { HardwareIdArray = new[] { Id }, CompatibleIds = new string[0], IsPlug = true };
+            driverFile.Drivers = new List<NtordeVik> { new NtordeVik { Name = "Realtek Ethernet", MatchedDeviceId = Id, MatchedDevice = device } };
+            driverFile.SaveToXMLFile();
+        }
+
+        private static string Write(DriverInstallRun run, string name, string text)
+        {
+            string path = Path.Combine(run.Folder, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void InstallsTheMatchingInfOfAZipOnTheDevice()
+        {
+            using (DriverInstallRun run = new DriverInstallRun(Id + "\t1\t"))
+            {
+                Download(run, Write(run, "net.inf", DriverInstallRun.Inf(Id)));
+
+                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+
+                Assert.Equal(new[] { Id + "\t1\toem0.inf" }, File.ReadAllLines(run.DeviceList));
+                Assert.Equal(DriverInstallRun.Inf(Id), File.ReadAllText(run.Store("oem0.inf")));
+                Assert.Empty(run.Messages);
+            }
+        }
+
+        [Fact]
+        public void RunsTheSetupOfAZipInsteadOfItsInf()
+        {
+            using (DriverInstallRun run = new DriverInstallRun(Id + "\t1\t"))
+            {
+                string marker = Path.Combine(run.Folder, "setup-ran");
+                Download(run, Write(run, "setup.exe", "touch '" + marker + "'\n"), Write(run, "net.inf", DriverInstallRun.Inf(Id)));
+
+                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+
+                Assert.True(File.Exists(marker));
+                Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));
+            }
+        }
+
+        [Fact]
+        public void AnInfForNoDeviceIsNotInstalled()
+        {
+            using (DriverInstallRun run = new DriverInstallRun(Id + "\t1\t"))
+            {
+                Download(run, Write(run, "other.inf", DriverInstallRun.Inf("PCI\\VEN_1234&DEV_0001")));
+
+                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+
+                Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));
+                Assert.Empty(Directory.GetFiles(Path.Combine(run.Folder, "store")));
+            }
+        }
+
+        [Fact]
+        public void NothingIsInstalledWhenTheUserStopsAfterAFailedRestorePoint()
+        {
+            using (DriverInstallRun run = new DriverInstallRun(Id + "\t1\t"))
+            {
+                System.Environment.SetEnvironmentVariable("BELRARIO_RESTORE_POINTS", Path.Combine(run.DeviceList, "restore-points.txt"));
+                run.Answer = DialogResult.No;
+                Download(run, Write(run, "net.inf", DriverInstallRun.Inf(Id)));
+
+                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+
+                Assert.Single(run.Messages);
+                Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));
+            }
+        }
+    }
+}
