@@ -27,7 +27,7 @@ namespace Belrario.Tests
             Environment.SetEnvironmentVariable("BELRARIO_DRIVER_STORE", Path.Combine(Folder, "store"));
             Environment.SetEnvironmentVariable("BELRARIO_RESTORE_POINTS", Path.Combine(Folder, "restore-points.txt"));
             // cmd, explorer.exe, unrar.exe and expand.exe, which the installers start.
-            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin"));
+            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/programs"));
             if (!Environment.GetEnvironmentVariable("PATH").StartsWith(stubs))
                 Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }
