@@ -44,10 +44,17 @@ namespace Belrario.Driver.Backup
 
         public static CatalogFileList Create(InfFile inf)
         {
-            CatalogFileList list = new CatalogFileList();
+            return Fill(new CatalogFileList(), inf.Name, inf.CatalogFileName);
+        }
+
+        /// <summary>
+        /// Adds the catalogs that the INF names, by platform extension, to the list.
+        /// </summary>
+        protected static T Fill<T>(T list, string infName, Dictionary<string, string> catalogFileName) where T : CatalogFileList
+        {
             list.installedPath = System.IO.Path.Combine(Environment.ExpandEnvironmentVariables("%SystemRoot%\\System32\\CatRoot\\{F750E6C3-38EE-11D1-85E5-00C04FC295EE}"),
-                System.IO.Path.GetFileNameWithoutExtension(inf.Name) + ".cat");
-            foreach (KeyValuePair<string, string> pair in inf.CatalogFileName)
+                System.IO.Path.GetFileNameWithoutExtension(infName) + ".cat");
+            foreach (KeyValuePair<string, string> pair in catalogFileName)
             {
                 list.Add(new CatalogFile(pair.Key, pair.Value));
             }
