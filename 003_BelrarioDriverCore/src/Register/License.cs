@@ -10,8 +10,8 @@ using Belrario.Driver.Core.Util;
 namespace Belrario.Driver.Core.Register
 {
     /// <summary>
-    /// The licence of this machine: the key that the register server accepted, kept encrypted in License.dat
-    /// in the product's folder. With no accepted key the licence is not valid.
+    /// The licence of this machine: the key kept encrypted in License.dat in the product's folder, for the register
+    /// server to check again. The licence is valid only once the server has accepted the key in this run.
     /// </summary>
     public class License
     {
@@ -79,14 +79,17 @@ namespace Belrario.Driver.Core.Register
             File.WriteAllText(filePath, Encryption.Encrypt(document.OuterXml));
             Key = key;
             MCKey = mcKey;
+            accepted = !string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(mcKey);
         }
+
+        private bool accepted;
 
         /// <summary>
         /// True only for a key that the register server has accepted.
         /// </summary>
         public bool Valid
         {
-            get { return !string.IsNullOrEmpty(Key) && !string.IsNullOrEmpty(MCKey); }
+            get { return accepted; }
         }
 
         /// <summary>
