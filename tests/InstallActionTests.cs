@@ -37,7 +37,7 @@ namespace Belrario.Tests
             {
                 Download(run, Write(run, "net.inf", DriverInstallRun.Inf(Id)));
 
-                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+                run.Main("1", Path.Combine(run.Folder, "main.exe"), "Realtek Ethernet", "restore-error.txt");
 
                 Assert.Equal(new[] { Id + "\t1\toem0.inf" }, File.ReadAllLines(run.DeviceList));
                 Assert.Equal(DriverInstallRun.Inf(Id), File.ReadAllText(run.Store("oem0.inf")));
@@ -53,7 +53,7 @@ namespace Belrario.Tests
                 string marker = Path.Combine(run.Folder, "setup-ran");
                 Download(run, Write(run, "setup.exe", "touch '" + marker + "'\n"), Write(run, "net.inf", DriverInstallRun.Inf(Id)));
 
-                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+                run.Main("1", Path.Combine(run.Folder, "main.exe"), "Realtek Ethernet", "restore-error.txt");
 
                 Assert.True(File.Exists(marker));
                 Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));
@@ -67,7 +67,7 @@ namespace Belrario.Tests
             {
                 Download(run, Write(run, "other.inf", DriverInstallRun.Inf("PCI\\VEN_1234&DEV_0001")));
 
-                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+                run.Main("1", Path.Combine(run.Folder, "main.exe"), "Realtek Ethernet", "restore-error.txt");
 
                 Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));
                 Assert.Empty(Directory.GetFiles(Path.Combine(run.Folder, "store")));
@@ -83,7 +83,7 @@ namespace Belrario.Tests
                 run.Answer = DialogResult.No;
                 Download(run, Write(run, "net.inf", DriverInstallRun.Inf(Id)));
 
-                run.Main("1", Path.Combine(run.Folder, "DriverEasy.exe"), "Realtek Ethernet", "restore-error.txt");
+                run.Main("1", Path.Combine(run.Folder, "main.exe"), "Realtek Ethernet", "restore-error.txt");
 
                 Assert.Single(run.Messages);
                 Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));

@@ -12,7 +12,7 @@ namespace Belrario.Tests
         {
             using (DriverInstallRun run = new DriverInstallRun())
             {
-                run.Main("0", Path.Combine(run.Folder, "DriverEasy.exe"), "net.zip", "restore-error.txt", "Product");
+                run.Main("0", Path.Combine(run.Folder, "main.exe"), "net.zip", "restore-error.txt", "Product");
 
                 Assert.True(RestorePointer.Exists("net.zip", "Product"));
                 Assert.False(File.Exists(Path.Combine(run.Folder, "restore-error.txt")));
@@ -29,7 +29,7 @@ namespace Belrario.Tests
                 System.Environment.SetEnvironmentVariable("BELRARIO_RESTORE_POINTS", Path.Combine(run.DeviceList, "restore-points.txt"));
                 run.Answer = DialogResult.No;
 
-                run.Main("0", Path.Combine(run.Folder, "DriverEasy.exe"), "net.zip", "restore-error.txt", "Product");
+                run.Main("0", Path.Combine(run.Folder, "main.exe"), "net.zip", "restore-error.txt", "Product");
 
                 Assert.NotEmpty(File.ReadAllText(Path.Combine(run.Folder, "restore-error.txt")));
                 Assert.Single(run.Messages);

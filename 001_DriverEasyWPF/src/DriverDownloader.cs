@@ -41,7 +41,8 @@ namespace DriverEasyWPF
         {
             stopped = false;
             driverFile.CreateLocalPath(Path.Combine(About.GetProductPath(), "drivers"));
-            int speedLimit = License.GetInstance().Valid ? 0 : Models.ServerConfig.ServerConfig.GetInstance().SpeedLimitForFree / 1024;
+            // 0 is no limit, which only a valid licence has.
+            int speedLimit = License.GetInstance().Valid ? 0 : Math.Max(1, Models.ServerConfig.ServerConfig.GetInstance().SpeedLimitForFree / 1024);
             DownloadHelper downloadHelper = new DownloadHelper(driverFile.DownloadPath, driverFile.LocalFilePath, speedLimit, null, null);
             downloadHelper.ProgressChanged += delegate (object sender, ProgressChangedEventArgs e)
             {

@@ -10,6 +10,8 @@ namespace Belrario.CheckScheduledScan
     {
         // The settings keep only whether the scan is on, so every task gets this trigger.
         private const string Trigger = "/SC WEEKLY /D MON /ST 12:00";
+        // The program's argument for a scan as soon as it starts (RestartHelper.IsScheduleAutoScan).
+        private const string ScanArgument = "--scan";
 
         /// <summary>
         /// -create "task" "program" creates the task (replacing one of that name), -edit "task"
@@ -20,9 +22,9 @@ namespace Belrario.CheckScheduledScan
         {
             string arguments;
             if (args.Length == 3 && args[0] == "-create")
-                arguments = String.Format("/Create /TN \"{0}\" /TR \"\\\"{1}\\\"\" {2} /F", args[1], args[2], Trigger);
+                arguments = String.Format("/Create /TN \"{0}\" /TR \"\\\"{1}\\\" {2}\" {3} /F", args[1], args[2], ScanArgument, Trigger);
             else if (args.Length == 3 && args[0] == "-edit")
-                arguments = String.Format("/Change /TN \"{0}\" /TR \"\\\"{1}\\\"\"", args[1], args[2]);
+                arguments = String.Format("/Change /TN \"{0}\" /TR \"\\\"{1}\\\" {2}\"", args[1], args[2], ScanArgument);
             else if (args.Length == 2 && args[0] == "-delete")
                 arguments = String.Format("/Delete /TN \"{0}\" /F", args[1]);
             else
@@ -38,13 +40,13 @@ namespace Belrario.CheckScheduledScan
 
         /// <summary>
         /// The trigger of the task, as "Weekly, MON, 12:00:00", or "" when there is no such task or
-        /// it runs another command than the given one (the program path in quotes).
+        /// it runs another command than the given one (the program path in quotes) with the scan argument.
         /// </summary>
         public static string get_task_info(string taskName, string command)
         {
             string output;
             if (Schtasks(String.Format("/Query /TN \"{0}\" /FO LIST /V", taskName), out output) != 0
-                || Field(output, "Task To Run") != command)
+                || Field(output, "Task To Run") != command + " " + ScanArgument)
                 return "";
             return String.Format("{0}, {1}, {2}", Field(output, "Schedule Type"), Field(output, "Days"), Field(output, "Start Time"));
         }

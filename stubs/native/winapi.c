@@ -31,9 +31,10 @@ typedef unsigned int DWORD;
 #define DIF_REMOVE 0x5
 #define MAX_DEVICES 256
 #define LINE 1024
+#define NAME 64
 
 typedef struct { DWORD cbSize; unsigned char ClassGuid[16]; DWORD DevInst; void *Reserved; } SP_DEVINFO_DATA;
-typedef struct { char id[LINE]; int present; char inf[LINE]; } device;
+typedef struct { char id[512]; int present; char inf[256]; } device;
 typedef struct { int count; int index[MAX_DEVICES]; } device_set;
 
 /* Under Mono on Linux, a DllImport with SetLastError takes the last error from errno after the call. */
@@ -52,11 +53,11 @@ static int load_devices(device *devices)
     int n = 0;
     if (!f) return 0;
     while (n < MAX_DEVICES && fgets(line, sizeof line, f)) {
-        char *id = strtok(line, "\t\r\n"), *present = strtok(NULL, "\t\r\n"), *inf = strtok(NULL, "\t\r\n");
+        char *rest, *id = strtok_r(line, "\t\r\n", &rest), *present = strtok_r(NULL, "\t\r\n", &rest), *inf = strtok_r(NULL, "\t\r\n", &rest);
         if (!id) continue;
-        snprintf(devices[n].id, LINE, "%s", id);
+        snprintf(devices[n].id, sizeof devices[n].id, "%s", id);
         devices[n].present = present ? atoi(present) : 1;
-        snprintf(devices[n].inf, LINE, "%s", inf ? inf : "");
+        snprintf(devices[n].inf, sizeof devices[n].inf, "%s", inf ? inf : "");
         n++;
     }
     fclose(f);
@@ -87,7 +88,7 @@ static BOOL copy_to_store(const char *source, char *name)
     FILE *in = fopen(source, "rb"), *out = NULL;
     if (!in) { set_error(ERROR_FILE_NOT_FOUND); return 0; }
     for (int i = 0; !out; i++) {
-        snprintf(name, LINE, "oem%d.inf", i);
+        snprintf(name, NAME, "oem%d.inf", i);
         store_path(path, name);
         if (access(path, F_OK) != 0) out = fopen(path, "wb");
         if (!out && access(path, F_OK) != 0) { fclose(in); set_error(errno); return 0; }
@@ -177,7 +178,7 @@ BOOL SetupDiLoadClassIcon(const void *guid, void **large_icon, void **mini_icon_
 BOOL SetupCopyOEMInf(const char *source, const char *media_location, DWORD media_type, DWORD copy_style,
                      char *destination, DWORD destination_size, DWORD *required, char **component)
 {
-    char name[LINE];
+    char name[NAME];
     if (!copy_to_store(source, name)) return 0;
     if (destination && destination_size > strlen(name)) strcpy(destination, name);
     return 1;
@@ -199,14 +200,14 @@ BOOL SetupUninstallOEMInf(const char *inf_name, DWORD flags, void *reserved)
 BOOL UpdateDriverForPlugAndPlayDevices(void *parent, const char *hardware_id, const char *inf_path, DWORD flags, BOOL *reboot)
 {
     device devices[MAX_DEVICES];
-    char name[LINE];
+    char name[NAME];
     int n = load_devices(devices), found = 0;
     for (int i = 0; i < n; i++)
         found |= devices[i].present && strcasecmp(devices[i].id, hardware_id) == 0;
     if (!found) { set_error(ERROR_NO_SUCH_DEVINST); return 0; }
     if (!copy_to_store(inf_path, name)) return 0;
     for (int i = 0; i < n; i++)
-        if (devices[i].present && strcasecmp(devices[i].id, hardware_id) == 0) snprintf(devices[i].inf, LINE, "%s", name);
+        if (devices[i].present && strcasecmp(devices[i].id, hardware_id) == 0) snprintf(devices[i].inf, sizeof devices[i].inf, "%s", name);
     save_devices(devices, n);
     if (reboot) *reboot = strcmp(setting("BELRARIO_REBOOT", "0"), "1") == 0;
     return 1;

@@ -147,7 +147,8 @@ namespace DriverEasyWPF.ViewModels
             installer.ProgressChanged += delegate { };
             installer.Completed += delegate (object sender, CompletedEventArgsI e)
             {
-                if (e.State == CompletedStateI.InstallSuccessful)
+                // InstallSuccessful is the failure state; with no INF to install nothing was installed either.
+                if (e.State == CompletedStateI.InstallSuccessful || e.State == CompletedStateI.InstallSucceedNotInf)
                 {
                     driverViewModel.UpdateSatebtn = (int)UpdateSate.ErrorInstall;
                     errorInstallData.Add(driverViewModel.DriverFile.Description);

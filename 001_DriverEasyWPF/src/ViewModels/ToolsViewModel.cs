@@ -209,7 +209,7 @@ namespace DriverEasyWPF.ViewModels
                 return;
             }
             using (RegistryKey deviceKey = Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Enum\\" + devicePath))
-            using (RegistryKey driverKey = deviceKey == null ? null : Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Control\\Class\\" + deviceKey.GetValue("Driver")))
+            using (RegistryKey driverKey = deviceKey == null || deviceKey.GetValue("Driver") == null ? null : Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Control\\Class\\" + deviceKey.GetValue("Driver")))
             {
                 if (driverKey == null)
                 {
@@ -227,14 +227,8 @@ namespace DriverEasyWPF.ViewModels
         /// </summary>
         private void Uninstall(MainWindow window, ToolsDriver driver, string description)
         {
-            bool removed = driver.DeviceHardwareId != null && driver.DeviceHardwareId.Length > 0;
-            if (removed)
-            {
-                foreach (string hardwareId in driver.DeviceHardwareId)
-                {
-                    removed &= ToolsDeviceManager.Remove(hardwareId);
-                }
-            }
+            // A device is found by its first, most specific hardware id, as Remove compares it.
+            bool removed = driver.DeviceHardwareId != null && driver.DeviceHardwareId.Length > 0 && ToolsDeviceManager.Remove(driver.DeviceHardwareId[0]);
             if (removed)
             {
                 removed = WinDDK.SetupUninstallOEMInf(driver.InfFileObj.Name, UninstallOEMInf.SUOI_FORCEDELETE, IntPtr.Zero);

@@ -28,7 +28,7 @@ namespace Belrario.Driver.Core.Install
         [DllImport("wintrust.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern IntPtr CryptCATGetCatAttrInfo(IntPtr hCatalog, string referenceTag);
 
-        private const uint CRYPTCAT_OPEN_EXISTING = 0x2;
+        private const uint CRYPTCAT_OPEN_EXISTING = 0x4;
         private IntPtr handle;
 
         public CatalogViewer(string catPath)
