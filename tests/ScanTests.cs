@@ -21,7 +21,8 @@ namespace Belrario.Tests
 
         public ScanTests()
         {
-            // One network adapter with its driver, as Windows keeps them, in the tests' own registry.
+            // One network adapter with its driver, as Windows keeps them, in the tests' own registry (tests.runsettings).
+            Assert.NotNull(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"));
             Registry.LocalMachine.DeleteSubKeyTree("System", false);
             using (RegistryKey device = Registry.LocalMachine.CreateSubKey(@"System\CurrentControlSet\Enum\PCI\VEN_10EC&DEV_8168\4&1"))
             {

@@ -45,7 +45,7 @@ namespace Belrario.Driver.Core.Scan
             _worker.DoWork += DoWork;
             _worker.ProgressChanged += delegate (object sender, ProgressChangedEventArgs e)
             {
-                if (DetectDeviceFinished != null && !_worker.CancellationPending)
+                if (DetectDeviceFinished != null && !((BackgroundWorker)sender).CancellationPending)
                     DetectDeviceFinished(this, (DetectDeviceFinishEventArgs)e.UserState);
             };
             _worker.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
@@ -69,10 +69,11 @@ namespace Belrario.Driver.Core.Scan
 
         private void DoWork(object sender, DoWorkEventArgs e)
         {
+            BackgroundWorker worker = (BackgroundWorker)sender;
             Stopwatch watch = Stopwatch.StartNew();
             DetectDeviceFinishEventArgs devices = new DeviceManager().Scan();
-            _worker.ReportProgress(0, devices);
-            if (_worker.CancellationPending)
+            worker.ReportProgress(0, devices);
+            if (worker.CancellationPending)
             {
                 e.Cancel = true;
                 return;
@@ -103,7 +104,7 @@ namespace Belrario.Driver.Core.Scan
                 }
             }
             result.Report.ScanTime = watch.ElapsedMilliseconds;
-            e.Cancel = _worker.CancellationPending;
+            e.Cancel = worker.CancellationPending;
             e.Result = result;
         }
     }
