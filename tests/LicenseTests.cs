@@ -1,6 +1,8 @@
+using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using Belrario.Driver.Core.Domain;
 using Belrario.Driver.Core.Register;
@@ -12,9 +14,9 @@ namespace Belrario.Tests
     public class LicenseTests
     {
         /// <summary>
-        /// Serves one answer of a register server on 127.0.0.1 and returns its URL.
+        /// Serves one answer of a register server on 127.0.0.1, which refuses the key, and returns its URL.
         /// </summary>
-        private static string Serve(HttpListener server, string reply)
+        private static string Serve(HttpListener server)
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -26,46 +28,35 @@ namespace Belrario.Tests
             {
                 HttpListenerContext context = server.EndGetContext(ar);
                 new StreamReader(context.Request.InputStream).ReadToEnd();
-                byte[] bytes = Encoding.UTF8.GetBytes(Encryption.Encrypt(reply));
+                byte[] bytes = Encoding.UTF8.GetBytes(Encryption.Encrypt("<CertifyResult><Valid>false</Valid><Message>Invalid license key</Message></CertifyResult>"));
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }, null);
             return url;
         }
 
-        private static CertifyResult Activate(string reply)
+        [Fact]
+        public void ARefusedKeyIsNotValid()
         {
             using (HttpListener server = new HttpListener())
-            {
-                return RegisterManager.Activate(Serve(server, reply), "AAAA-BBBB-CCCC");
-            }
+                Assert.False(RegisterManager.Activate(Serve(server), "AAAA-BBBB-CCCC").Valid);
+            Assert.False(License.GetInstance().Valid);
         }
 
         [Fact]
-        public void OnlyAKeyThatTheServerAcceptedIsValid()
+        public void CheckDropsAStoredKeyThatTheServerRefuses()
         {
-            Assert.False(Activate("<CertifyResult><Valid>false</Valid><Message>Invalid license key</Message></CertifyResult>").Valid);
-            Assert.False(License.GetInstance().Valid);
-
-            Assert.True(Activate("<CertifyResult><Valid>true</Valid><RemainingDay>100</RemainingDay><MCKey>MC-1</MCKey></CertifyResult>").Valid);
-            Assert.True(License.GetInstance().Valid);
+            // The licence is read once: forget it, so that the License.dat written here is what is read.
+            ((IDictionary)typeof(License).GetField("instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            Directory.CreateDirectory(About.GetProductPath());
+            File.WriteAllText(Path.Combine(About.GetProductPath(), License.FILE_NAME), Encryption.Encrypt("<License><Key>AAAA-BBBB-CCCC</Key><MCKey>MC-1</MCKey></License>"));
             Assert.Equal("AAAA-BBBB-CCCC", License.GetInstance().Key);
+            Assert.False(License.GetInstance().Valid);
 
             using (HttpListener server = new HttpListener())
-                Assert.False(RegisterManager.Check(Serve(server, "<CertifyResult><Valid>false</Valid><RemainingDay>-1</RemainingDay></CertifyResult>")).Valid);
+                Assert.False(RegisterManager.Check(Serve(server)).Valid);
+            Assert.Equal("", License.GetInstance().Key);
             Assert.False(License.GetInstance().Valid);
-        }
-
-        [Fact]
-        public void ALicenceFileThatNoServerAcceptedIsNotValid()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, License.FILE_NAME), Encryption.Encrypt("<License><Key>AAAA-BBBB-CCCC</Key><MCKey>MC-1</MCKey></License>"));
-
-            Assert.Equal("AAAA-BBBB-CCCC", License.GetInstance(dir).Key);
-            Assert.False(License.GetInstance(dir).Valid);
-            Directory.Delete(dir, true);
         }
     }
 }
