@@ -121,7 +121,7 @@ namespace System.Management
 
     internal static class RestorePoints
     {
-        private const string Condition = @"(?<property>\w+)\s*(?<op>LIKE|<=|>=|<>|!=|=|<|>)\s*(?<value>""(?:[^""\\]|\\.)*""|'(?:[^'\\]|\\.)*'|[-+.\w]+)";
+        private const string Condition = @"(?<property>\w+)\s*(?<op>LIKE|>=|=|<)\s*(?<value>""(?:[^""\\]|\\.)*""|[-+.\w]+)";
         private static readonly Regex Wql = new Regex(@"^\s*SELECT\s+\*\s+FROM\s+(?<class>\w+)(?:\s+WHERE\s+" + Condition
             + @"(?:\s+AND\s+" + Condition + @")*)?\s*$", RegexOptions.IgnoreCase);
 
@@ -217,7 +217,7 @@ namespace System.Management
         {
             if (actual == null)
                 return false;
-            string text = literal[0] == '"' || literal[0] == '\'' ? Regex.Replace(literal.Substring(1, literal.Length - 2), @"\\(.)", "$1") : literal;
+            string text = literal[0] == '"' ? Regex.Replace(literal.Substring(1, literal.Length - 2), @"\\(.)", "$1") : literal;
             if (op.Equals("LIKE", StringComparison.OrdinalIgnoreCase))
                 return Regex.IsMatch(Convert.ToString(actual, CultureInfo.InvariantCulture),
                     "^" + Regex.Escape(text).Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -228,10 +228,7 @@ namespace System.Management
             {
                 case "=": return order == 0;
                 case "<": return order < 0;
-                case ">": return order > 0;
-                case "<=": return order <= 0;
-                case ">=": return order >= 0;
-                default: return order != 0;
+                default: return order >= 0;
             }
         }
     }

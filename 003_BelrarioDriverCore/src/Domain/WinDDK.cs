@@ -15,18 +15,13 @@ namespace Belrario.Driver.Core.Domain
         [Flags]
         public enum SetupDigcf : uint
         {
-            Default = 0x1,
             Present = 0x2,
-            AllClasses = 0x4,
-            Profile = 0x8,
-            DeviceInterface = 0x10
+            AllClasses = 0x4
         }
 
         public enum SpdrpFlags : uint
         {
-            DeviceDesc = 0x0,
-            HardwareId = 0x1,
-            CompatibleIds = 0x2
+            HardwareId = 0x1
         }
 
         public enum InstallFunction : uint
@@ -148,23 +143,18 @@ namespace Belrario.Driver.Core.Domain
     [Flags]
     public enum UpdateDriverInstallFlag : uint
     {
-        INSTALLFLAG_FORCE = 0x1,
-        INSTALLFLAG_READONLY = 0x2,
-        INSTALLFLAG_NONINTERACTIVE = 0x4
+        INSTALLFLAG_FORCE = 0x1
     }
 
     public enum OemSourceMediaType : uint
     {
-        SPOST_NONE = 0,
-        SPOST_PATH = 1,
-        SPOST_URL = 2
+        SPOST_PATH = 1
     }
 
     [Flags]
     public enum OemCopyStyle : uint
     {
-        SP_COPY_NEWER = 0x4,
-        SP_COPY_NOOVERWRITE = 0x8
+        SP_COPY_NEWER = 0x4
     }
 
     [Flags]

@@ -13,12 +13,10 @@ namespace Belrario.Driver.Core.Install
     public class CompletedEventArgsI : EventArgs
     {
         public readonly CompletedStateI State;
-        public readonly string ErrorMessage;
 
         public CompletedEventArgsI(CompletedStateI state, string errorMessage)
         {
             State = state;
-            ErrorMessage = errorMessage;
         }
     }
 }

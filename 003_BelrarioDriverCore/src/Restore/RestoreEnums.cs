@@ -5,8 +5,7 @@ namespace Belrario.Driver.Core.Restore
     /// </summary>
     public enum OperationType
     {
-        BEGIN_SYSTEM_CHANGE = 100,
-        END_SYSTEM_CHANGE = 101
+        BEGIN_SYSTEM_CHANGE = 100
     }
 
     /// <summary>
