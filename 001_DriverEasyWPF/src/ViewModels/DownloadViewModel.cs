@@ -434,6 +434,8 @@ namespace DriverEasyWPF.ViewModels
 
             this.ViewDetailCommand = new DelegateCommand();
             this.ViewDetailCommand.ExecuteAction = new Action<object>(this.ViewDetail);
+            this.ClickDetailCommand = new DelegateCommand();
+            this.ClickDetailCommand.ExecuteAction = new Action<object>(this.DriverDetail);
             this.DeleteDriverFileCommand = new DelegateCommand();
             this.DeleteDriverFileCommand.ExecuteAction = new Action<object>(this.DeleteDriverFile);
             this.OpenFileLocationCommand = new DelegateCommand();
