@@ -55,6 +55,14 @@ namespace DriverEasyWPF
             LangRd = rd;
         }
 
+        /// <summary>
+        /// Whether the texts of langName ship with the program.
+        /// </summary>
+        public static bool HasTexts(string langName)
+        {
+            return Load(langName) != null;
+        }
+
         public string GetInfoByKey(string key)
         {
             if (LangRd.Contains(key))

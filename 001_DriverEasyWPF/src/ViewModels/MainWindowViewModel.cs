@@ -975,6 +975,7 @@ namespace DriverEasyWPF.ViewModels
                 SettingsViewModel.EnableShowHiddenDevice = true;
             }
             SettingsViewModel.RefreshSettings();
+            SettingsViewModel.RefreshIgnoreDeviceList();
             SettingsViewModel.Language = Language;
             // The handler is added each time a settings window is prepared.
             SettingsViewModel.ChangeLanguageCommand.ExecuteAction += OnLanguageChanged;

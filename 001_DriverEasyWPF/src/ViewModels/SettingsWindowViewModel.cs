@@ -728,8 +728,13 @@ namespace DriverEasyWPF.ViewModels
         #endregion
 
         #region Private Methods
+        /// <summary>
+        /// The devices of the hidden drivers, from the download list's ignore list.
+        /// </summary>
         public void RefreshIgnoreDeviceList()
         {
+            IgnoreDeviceList = new ObservableCollection<Device>(DownloadList.GetInstance().GetIgnoreList().Values
+                .SelectMany(file => file.Drivers).Where(driver => driver.MatchedDevice != null).Select(driver => driver.MatchedDevice));
         }
 
         private void ShowHiddenDevice(object parameter)
@@ -746,6 +751,7 @@ namespace DriverEasyWPF.ViewModels
                 // Brings all ignored devices back. The download view counters are then recounted
                 // so they match the list.
                 DownloadList.GetInstance().RestoreIgnored();
+                RefreshIgnoreDeviceList();
 
                 EnableShowHiddenDevice = false;
 
@@ -1052,9 +1058,9 @@ namespace DriverEasyWPF.ViewModels
         private void initializeAvailableLanguages()
         {
             LangList = new List<CultureInfo>();
-            // One CultureInfo is built for each supported language name, in list order. The combo
-            // box index maps to this order.
-            LangList = SupportLanguage.Items.Select(v => new CultureInfo(v)).ToList();
+            // One CultureInfo is built for each supported language name whose texts ship, in list
+            // order. The combo box index maps to this order.
+            LangList = SupportLanguage.Items.Where(Language.HasTexts).Select(v => new CultureInfo(v)).ToList();
         }
 
         /// <summary>
