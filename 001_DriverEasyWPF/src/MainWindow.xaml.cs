@@ -547,6 +547,7 @@ namespace DriverEasyWPF
 			{
                 //菜单Grid可见
                 this.tabTools.Visibility = Visibility.Visible;
+                this.tabTools.ApplyTemplate();
                 TranslateTransform tt = this.tabTools.Template.FindName("tt", this.tabTools) as TranslateTransform;
                 DoubleAnimation animation = new DoubleAnimation();
                 animation.Duration = new Duration(TimeSpan.FromMilliseconds(500));
@@ -576,6 +577,7 @@ namespace DriverEasyWPF
                 {
                     ti.IsSelected = true;//手动设定选中项。如果不设定，ti的内容不会显示；由于禁用了触发器...需要手动查找子控件tabHardwareInfo。
                     this.tabHardwareInfo.Visibility = Visibility.Visible;
+                    this.tabHardwareInfo.ApplyTemplate();
                     TranslateTransform tt = this.tabHardwareInfo.Template.FindName("tt", this.tabHardwareInfo) as TranslateTransform;
                     DoubleAnimation animation = new DoubleAnimation();
                     animation.Duration = new Duration(TimeSpan.FromMilliseconds(500));
