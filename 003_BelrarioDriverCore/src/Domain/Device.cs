@@ -52,6 +52,14 @@ namespace Belrario.Driver.Core.Domain
         }
 
         /// <summary>
+        /// GetReadableName as a property, for the views: a binding reads properties, not fields or methods.
+        /// </summary>
+        public string ReadableName
+        {
+            get { return GetReadableName(); }
+        }
+
+        /// <summary>
         /// True when Windows keeps the previous driver of the device (its instance ID, as in LocationOfReg): a key
         /// under Software\Microsoft\Windows\CurrentVersion\Reinstall whose DeviceInstanceIds names the device.
         /// </summary>
