@@ -11,9 +11,10 @@ namespace DriverEasyWPF
 {
     /// <summary>
     /// Downloads one driver file into a new folder under the program's "drivers" folder, as
-    /// DriverFile.LocalFilePath ("name.part" until DriverFile.RenameLocalFile), through the core's
-    /// DownloadHelper. Without a valid licence the download keeps to the free speed limit of the
-    /// server settings. The handlers run on the thread that called Start.
+    /// DriverFile.LocalFilePath ("name.part" until DriverFile.RenameLocalFile), or a Stru package's
+    /// files into that folder, through the core's DownloadHelper. Without a valid licence the
+    /// download keeps to the free speed limit of the server settings. The handlers run on the
+    /// thread that called Start.
     /// </summary>
     public class DriverDownloader
     {
@@ -43,7 +44,7 @@ namespace DriverEasyWPF
             driverFile.CreateLocalPath(Path.Combine(About.GetProductPath(), "drivers"));
             // 0 is no limit, which only a valid licence has.
             int speedLimit = License.GetInstance().Valid ? 0 : Math.Max(1, Models.ServerConfig.ServerConfig.GetInstance().SpeedLimitForFree / 1024);
-            DownloadHelper downloadHelper = new DownloadHelper(driverFile.DownloadPath, driverFile.LocalFilePath, speedLimit, null, null);
+            DownloadHelper downloadHelper = new DownloadHelper(driverFile, speedLimit);
             downloadHelper.ProgressChanged += delegate (object sender, ProgressChangedEventArgs e)
             {
                 if (!stopped && progressChanged != null)

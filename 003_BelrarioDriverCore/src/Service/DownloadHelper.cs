@@ -44,6 +44,7 @@ namespace Belrario.Driver.Core.Service
         private readonly int speedLimit;
         private readonly IWebProxy proxy;
         private readonly ICredentials credentials;
+        private readonly DriverFile struFile;
 
         public event ProgressChangedEventHandler ProgressChanged;
         public event CompletedEventHandler Completed;
@@ -59,6 +60,18 @@ namespace Belrario.Driver.Core.Service
             this.speedLimit = speedLimit;
             this.proxy = proxy;
             this.credentials = credentials;
+        }
+
+        /// <summary>
+        /// A driver file's download: DownloadPath to LocalFilePath, or for a Stru package (IsInfstru) each file
+        /// of the structure at InfStruLocation to its LocalLocation under InfFileLocalPath, all under one speed
+        /// limit and with one progress over the structure's total size.
+        /// </summary>
+        public DownloadHelper(DriverFile driverFile, int speedLimit)
+            : this(driverFile.DownloadPath, driverFile.LocalFilePath, speedLimit, null, null)
+        {
+            if (driverFile.IsInfstru)
+                struFile = driverFile;
         }
 
         public void StartDownload()
@@ -85,6 +98,27 @@ namespace Belrario.Driver.Core.Service
         private void Download(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker worker = (BackgroundWorker)sender;
+            if (struFile == null)
+            {
+                Download(worker, url, localFilePath, 0, 0);
+                return;
+            }
+            // The loader keeps the folder up to the path's last backslash, the driver's own folder here.
+            InfStructure structure = new Design.InfStructureLoader().Download(struFile.InfStruLocation, struFile.InfStruLocation, struFile.InfFileLocalPath + "\\");
+            long done = 0;
+            foreach (StructureFile file in structure.StruFiles)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file.LocalLocation));
+                done = Download(worker, file.DownloadPath, file.LocalLocation, done, structure.TotalFilesSize);
+            }
+        }
+
+        /// <summary>
+        /// Downloads url to path after the bytes done of earlier files, of total bytes in all (0 for the
+        /// response's length), and returns the bytes done with this file.
+        /// </summary>
+        private long Download(BackgroundWorker worker, string url, string path, long done, long total)
+        {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             if (proxy != null)
                 request.Proxy = proxy;
@@ -95,10 +129,11 @@ namespace Belrario.Driver.Core.Service
             request.UserAgent = About.GetAgentString();
             using (WebResponse response = request.GetResponse())
             using (Stream input = response.GetResponseStream())
-            using (FileStream output = File.Create(localFilePath))
+            using (FileStream output = File.Create(path))
             {
-                long total = response.ContentLength;
-                long done = 0;
+                if (total == 0)
+                    total = response.ContentLength;
+                long start = done;
                 byte[] buffer = new byte[8192];
                 Stopwatch watch = Stopwatch.StartNew();
                 int read;
@@ -109,15 +144,16 @@ namespace Belrario.Driver.Core.Service
                     // Ahead of the limit, wait until the bytes done fit the time passed.
                     if (speedLimit > 0)
                     {
-                        long due = done * 1000 / (speedLimit * 1024L) - watch.ElapsedMilliseconds;
+                        long due = (done - start) * 1000 / (speedLimit * 1024L) - watch.ElapsedMilliseconds;
                         if (due > 0)
                             Thread.Sleep((int)due);
                     }
-                    long speed = done * 1000 / Math.Max(1, watch.ElapsedMilliseconds);
+                    long speed = (done - start) * 1000 / Math.Max(1, watch.ElapsedMilliseconds);
                     int progress = total > 0 ? (int)(done * 100 / total) : -1;
                     worker.ReportProgress(0, new Download.ProgressChangedEventArgs(progress, (int)done, speed, 0, total > 0 ? done * 100d / total : -1));
                 }
             }
+            return done;
         }
     }
 }
