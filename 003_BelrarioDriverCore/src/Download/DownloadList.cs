@@ -46,7 +46,7 @@ namespace Belrario.Driver.Core.Download
         public bool IsSaveAfterScan { get; set; }
 
         /// <summary>
-        /// Raised when RestoreIgnored has put every ignored file back.
+        /// Raised when ignored files have been put back among the found ones (RestoreIgnored, restore_selected_ignore_devices).
         /// </summary>
         public event EventHandler IgnoreListCleared;
 
@@ -202,12 +202,10 @@ namespace Belrario.Driver.Core.Download
         public void RestoreIgnored()
         {
             restore_selected_ignore_devices(new List<string>(ignoreList.Keys));
-            if (IgnoreListCleared != null)
-                IgnoreListCleared(this, EventArgs.Empty);
         }
 
         /// <summary>
-        /// Puts the ignored files with these keys back among the found ones.
+        /// Puts the ignored files with these keys back among the found ones, and raises IgnoreListCleared.
         /// </summary>
         public void restore_selected_ignore_devices(IEnumerable<string> keys)
         {
@@ -220,6 +218,8 @@ namespace Belrario.Driver.Core.Download
                     driverFileList[key] = file;
                 }
             }
+            if (IgnoreListCleared != null)
+                IgnoreListCleared(this, EventArgs.Empty);
         }
 
         /// <summary>
