@@ -1111,9 +1111,10 @@ namespace DriverEasyWPF.ViewModels
             var viewModel = list[1] as DownloadViewModel;
             bool isRestart = Convert.ToBoolean(list[2]);
 
-            // After an elevated restart the licence dialog is skipped only while the licence is valid:
-            // the restart's arguments come from the command line and pass no licence check.
-            if (!RestartHelper.IsRestart || !License.Valid)
+            // A resume after an elevated restart carries its items on the command line, which passes no licence
+            // check: a resume of more than one item meets the gate like any bulk update. One item (UpdateOne's
+            // "true 0 <number>") goes on to Update, which applies the licence itself: the free path without one.
+            if (!RestartHelper.IsRestart || RestartHelper.ItemArray.Length > 1)
             {
                 if (!is_pro_or_open_dialog(License, DialogViewModel, window, EntrancePageType.UpdateAll)) return;
             }
@@ -1526,9 +1527,9 @@ namespace DriverEasyWPF.ViewModels
         private string Rollback_Driver_Get_Desc(DownloadViewModel viewModel, string SystemRestorePointTime)
         {
             string rollback_driver_desc = string.Empty;
-            // This clears the restart flag for every rollback caller. Callers check
-            // RestartHelper.IsRestart before calling this, so moving this call above that check
-            // would bring back the licence dialog after an elevated relaunch.
+            // This clears the restart flag for every rollback caller, after their licence gate: the
+            // gate passes a valid licence with or without the flag, and an elevated relaunch without
+            // one meets the licence dialog like any rollback.
             RestartHelper.IsRestart = false;
             Device list = null;
 
