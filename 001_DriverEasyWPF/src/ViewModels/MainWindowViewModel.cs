@@ -1768,11 +1768,13 @@ namespace DriverEasyWPF.ViewModels
         }
 
         /// <summary>
-        /// Marks the driver as shown in Completed, then moves it after a delay of 3 seconds. The
+        /// Marks the driver as finished and shown in Completed (DownloadList saves both, so the lists
+        /// restore it as updated), then moves it after a delay of 3 seconds. The
         /// timer is stopped inside its first tick, so the body runs only once per call.
         /// </summary>
         public void UpdateToCompleted(DriverViewModel driverVM)
         {
+            driverVM.DriverFile.UpdateState = (int)DriverState.Finished;
             driverVM.DriverFile.ShowInCompleted = true;
             DispatcherTimer delayTimer = new DispatcherTimer();
             delayTimer.Tick += delegate (object sender, EventArgs eventArgs)
