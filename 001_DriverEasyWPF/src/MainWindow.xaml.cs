@@ -1050,6 +1050,18 @@ namespace DriverEasyWPF
         }
 
         /// <summary>
+        /// A backup dropped on the restore page is loaded as if it had been browsed to.
+        /// </summary>
+        private void FileShowTextBox_Drop(object sender, DragEventArgs e)
+        {
+            string[] paths = e.Data.GetData(DataFormats.FileDrop, true) as string[];
+            if (paths != null && paths.Length > 0)
+            {
+                mainWindowViewModel.ToolsView.LoadRestoreFile(paths[0]);
+            }
+        }
+
+        /// <summary>
         /// 窗体激活时刷新扫描信息
         /// </summary>
         private void mainWindow_Activated(object sender, EventArgs e)
