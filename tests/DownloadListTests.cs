@@ -56,5 +56,17 @@ namespace Belrario.Tests
             Assert.Equal(2, loaded.DriverFileList.Count);
             File.Delete(list.GetDownloadListFile());
         }
+
+        [Fact]
+        public void ANewScanTakesIgnoredUpdatedDriversOutOfTheCompletedList()
+        {
+            DownloadList list = new DownloadList();
+            list.Update(new ScanResult { NtordeVikList = new List<NtordeVik> { Found("/d/net.zip", "PCI\\VEN_1", true), Found("/d/audio.zip", "HDAUDIO\\FUNC_01", true) } });
+            foreach (DriverFile file in list.DriverFileList.Values)
+                file.ShowInCompleted = true;
+            list.AddIgnoreList(list.DriverFileList[DownloadList.get_url_path_sha256("/d/audio.zip")]);
+            list.ChangeShowInCompleted();
+            Assert.All(list.DriverFileList.Values.Concat(list.GetIgnoreList().Values), file => Assert.False(file.ShowInCompleted));
+        }
     }
 }

@@ -223,12 +223,13 @@ namespace Belrario.Driver.Core.Download
         }
 
         /// <summary>
-        /// Takes every found file out of the completed list.
+        /// Takes every found and ignored file out of the completed list (the free path keeps an updated driver ignored).
         /// </summary>
         public void ChangeShowInCompleted()
         {
-            foreach (DriverFile file in driverFileList.Values)
-                file.ShowInCompleted = false;
+            foreach (IDictionary<string, DriverFile> files in new[] { driverFileList, ignoreList })
+                foreach (DriverFile file in files.Values)
+                    file.ShowInCompleted = false;
         }
 
         /// <summary>
