@@ -246,7 +246,10 @@ static char *trim(char *text)
 
 DWORD GetPrivateProfileString(const char *section, const char *key, const char *fallback, char *buffer, DWORD size, const char *file)
 {
-    FILE *f = fopen(file, "r");
+    char path[LINE];
+    snprintf(path, sizeof path, "%s", file);
+    for (char *c = path; *c; c++) if (*c == '\\') *c = '/'; /* a Windows path, such as %SystemRoot%\INF\oem3.inf */
+    FILE *f = fopen(path, "r");
     char line[4 * LINE], *value = NULL;
     int in_section = 0;
     while (f && !value && fgets(line, sizeof line, f)) {

@@ -61,13 +61,14 @@ namespace Belrario.Driver.Core.Tools.Common
             files.AddRange(InfFileObj.CatalogFiles);
             List<string> names = new List<string>(InfFileObj.CopyFileName);
             names.AddRange(InfFileObj.PrinterFileName);
+            foreach (string name in names)
+                files.Add(new ToolsDriverFile(name, Util.FindFile(name), name));
+            // A copy section's file is found under its installed name and kept under the name the package gives it.
             foreach (List<InfFile.InstallFile> section in InfFileObj.CopyFileListSection.Values)
             {
                 foreach (InfFile.InstallFile file in section)
-                    names.Add(file.DestinationFileName);
+                    files.Add(new ToolsDriverFile(file.DestinationFileName, Util.FindFile(file.DestinationFileName), string.IsNullOrEmpty(file.SourceFileName) ? file.DestinationFileName : file.SourceFileName));
             }
-            foreach (string name in names)
-                files.Add(new ToolsDriverFile(name, Util.FindFile(name), name));
             foreach (ToolsDriverFile file in files)
             {
                 if (worker.CancellationPending)
