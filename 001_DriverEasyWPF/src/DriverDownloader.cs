@@ -20,6 +20,7 @@ namespace DriverEasyWPF
     {
         private DriverFile driverFile;
         private bool stopped;
+        private DownloadHelper current;
         private EventHandler<ProgressChangedEventArgs> progressChanged;
         private EventHandler<CompletedEventArgs> completed;
 
@@ -45,16 +46,17 @@ namespace DriverEasyWPF
             // 0 is no limit, which only a valid licence has.
             int speedLimit = License.GetInstance().Valid ? 0 : Math.Max(1, Models.ServerConfig.ServerConfig.GetInstance().SpeedLimitForFree / 1024);
             DownloadHelper downloadHelper = new DownloadHelper(driverFile, speedLimit);
+            current = downloadHelper;
             downloadHelper.ProgressChanged += delegate (object sender, ProgressChangedEventArgs e)
             {
-                if (!stopped && progressChanged != null)
+                if (!stopped && current == downloadHelper && progressChanged != null)
                 {
                     progressChanged(this, e);
                 }
             };
             downloadHelper.Completed += delegate (object sender, Belrario.Driver.Core.Service.CompletedEventArgs e)
             {
-                if (completed == null)
+                if (completed == null || current != downloadHelper)
                 {
                     return;
                 }
@@ -76,7 +78,8 @@ namespace DriverEasyWPF
 
         /// <summary>
         /// Ends the download for its handlers: no more progress, and Cancel as its end. The core's
-        /// DownloadHelper has no way to stop, so the transfer itself runs on to its end.
+        /// DownloadHelper has no way to stop, so the transfer itself runs on to its end; once Start
+        /// runs again, only the new run reaches the handlers.
         /// </summary>
         public void Stop()
         {

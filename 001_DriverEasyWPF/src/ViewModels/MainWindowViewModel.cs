@@ -983,6 +983,9 @@ namespace DriverEasyWPF.ViewModels
             SettingsViewModel.get_scheduled_name( );
             SettingsViewModel.MainViewModel = this;
             settingsWindow.DataContext = SettingsViewModel;
+            // The Tools tab's backup radios bind Settings, whose fields raise no change: raising Settings
+            // again once the window closes makes them show what it saved.
+            settingsWindow.Closed += delegate { SettingsViewModel.RefreshSettings(); };
         }
 
         private void ClickSettings(object parameter)
@@ -1113,9 +1116,9 @@ namespace DriverEasyWPF.ViewModels
             bool isRestart = Convert.ToBoolean(list[2]);
 
             // A resume after an elevated restart carries its items on the command line, which passes no licence
-            // check: a resume of more than one item meets the gate like any bulk update. One item (UpdateOne's
-            // "true 0 <number>") goes on to Update, which applies the licence itself: the free path without one.
-            if (!RestartHelper.IsRestart || RestartHelper.ItemArray.Length > 1)
+            // check: a resume of more than one item, or a restart that carries no items, meets the gate like any bulk
+            // update. One item (UpdateOne's "true 0 <number>") goes on to Update, which applies the licence itself.
+            if (!RestartHelper.IsRestart || RestartHelper.ItemArray == null || RestartHelper.ItemArray.Length > 1)
             {
                 if (!is_pro_or_open_dialog(License, DialogViewModel, window, EntrancePageType.UpdateAll)) return;
             }
@@ -1480,7 +1483,7 @@ namespace DriverEasyWPF.ViewModels
 
         private void Get_unplugged_item(DownloadViewModel viewModel, List<DriverViewModel> downloadAllList, ref string rollback_driver_desc)
         {
-            if (!RestartHelper.IsRestart)
+            if (!RestartHelper.IsRestart || RestartHelper.ItemArray == null)
             {
                 // Each group is ordered by a boolean key, and false sorts before true, so
                 // network-class drivers always come last in the Missing, New and Unplugged groups.

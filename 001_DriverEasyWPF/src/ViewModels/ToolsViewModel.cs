@@ -137,7 +137,7 @@ namespace DriverEasyWPF.ViewModels
         {
             List<DriversViewModel> tree = new List<DriversViewModel>();
             bool isChecked = IsDriverBackup && Settings.GetInstance().IsBackupAutoSelectAll;
-            int item = 0;
+            int item = 1;
             foreach (ToolsCategory category in categories)
             {
                 DriversViewModel categoryNode = new DriversViewModel(category.ClassFullName, null, category);
