@@ -808,6 +808,25 @@ namespace DriverEasyWPF
             Popup_main.IsOpen = true;
         }
 
+        /// <summary>
+        /// The "More" button of a download row (DriverTemplate: a DriverViewModel, UptoDateTemplate: a Device), run before
+        /// its Command, ClickDetailCommand, opens the button's menu, so that "Roll back" reads a fresh Can_Rollback:
+        /// Click_More_Command takes [LocationOfReg, the row, "Missing" for a row of the missing list]. LocationOfReg is a
+        /// field, which a binding can't read, so the menu gets it as its Tag for RollbackDriverCommand; a menu opened
+        /// from code has no PlacementTarget, so it gets the button, through which its items read the row.
+        /// </summary>
+        private void btnMore_Click(object sender, RoutedEventArgs e)
+        {
+            Button button = (Button)sender;
+            DownloadViewModel downloadViewModel = mainWindowViewModel.DownloadViewModel;
+            DriverViewModel driverVM = button.DataContext as DriverViewModel;
+            string locationOfReg = driverVM != null ? driverVM.DriverFile.Drivers[0].MatchedDevice.LocationOfReg : ((Device)button.DataContext).LocationOfReg;
+            string missing = downloadViewModel.MissDeviceListViewModel.DriverViewModelList.Contains(driverVM) ? "Missing" : null;
+            downloadViewModel.Click_More_Command.ExecuteAction(new List<object> { locationOfReg, button.DataContext, missing });
+            button.ContextMenu.PlacementTarget = button;
+            button.ContextMenu.Tag = locationOfReg;
+        }
+
         // 关闭窗口
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
