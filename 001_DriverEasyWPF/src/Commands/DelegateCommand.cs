@@ -22,10 +22,14 @@ namespace DriverEasyWPF.Commands
         }
 
         /// <summary>
-        /// Never raised here, so bound controls only re-query CanExecute when WPF's own command
-        /// manager does.
+        /// Not raised here; forwarded to WPF's command manager, so bound controls re-query
+        /// CanExecute when it suggests a requery.
         /// </summary>
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
 
         public void Execute(object parameter)
         {
