@@ -232,6 +232,7 @@ namespace DriverEasyWPF.Converter
             if (FBufForRes != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(FBufForRes);
+                FBufForRes = IntPtr.Zero;
             }
             if (!isOpen)
             {
@@ -243,6 +244,11 @@ namespace DriverEasyWPF.Converter
             {
                 CM_Free_Res_Des_Handle(resDes);
                 resDes = 0u;
+            }
+            if (deviceInfoSet != IntPtr.Zero)
+            {
+                SetupDiDestroyDeviceInfoList(deviceInfoSet);
+                deviceInfoSet = IntPtr.Zero;
             }
             return true;
         }
