@@ -20,6 +20,9 @@ namespace DriverEasyWPF.Converter
         [DllImport("setupapi.dll", EntryPoint = "SetupDiLoadClassIcon", ExactSpelling = true, SetLastError = true)]
         private static extern bool SetupDiLoadClassIcon(ref WIN_GUID classGuid, out IntPtr largeIcon, out IntPtr miniIconIndex);
 
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         public struct WIN_GUID
         {
             public uint Data1;
@@ -72,6 +75,10 @@ namespace DriverEasyWPF.Converter
                     result = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0, icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
                 }
             }
+            if (defaultIconHandle != IntPtr.Zero)
+            {
+                DestroyIcon(defaultIconHandle);
+            }
             if (value == null)
             {
                 return result;
@@ -123,9 +130,11 @@ namespace DriverEasyWPF.Converter
                         using (Icon icon = Icon.FromHandle(iconHandle))
                         {
                             result2 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0, icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
+                            DestroyIcon(iconHandle);
                             return result2;
                         }
                     }
+                    DestroyIcon(iconHandle);
                     classGuid = "{4d36e97d-e325-11ce-bfc1-08002be10318}";
                     Guid guid3 = new Guid(classGuid);
                     flag = (NativeMethods.SetupDiLoadClassIcon(ref guid3, out iconHandle, out iconIndex) != 0);
@@ -134,6 +143,7 @@ namespace DriverEasyWPF.Converter
                         using (Icon icon = Icon.FromHandle(iconHandle))
                         {
                             result2 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0, icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
+                            DestroyIcon(iconHandle);
                             return result2;
                         }
                     }
@@ -153,9 +163,11 @@ namespace DriverEasyWPF.Converter
                         using (Icon icon = Icon.FromHandle(iconHandle))
                         {
                             result2 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0, icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
+                            DestroyIcon(iconHandle);
                             return result2;
                         }
                     }
+                    DestroyIcon(iconHandle);
                     classGuid = "{4d36e97d-e325-11ce-bfc1-08002be10318}";
                     Guid guid5 = new Guid(classGuid);
                     flag = (NativeMethods.SetupDiLoadClassIcon(ref guid5, out iconHandle, out iconIndex) != 0);
@@ -164,6 +176,7 @@ namespace DriverEasyWPF.Converter
                         using (Icon icon = Icon.FromHandle(iconHandle))
                         {
                             result2 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0, icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
+                            DestroyIcon(iconHandle);
                             return result2;
                         }
                     }
