@@ -162,8 +162,8 @@ namespace DriverEasyWPF.Converter
 	{
 		#region IMultiValueConverter Members
 		/// <summary>
-		/// Returns true when the item count exceeds size squared over item size. With size 120 and
-		/// default item size 60, more than 240 items needs the scrollbar.
+		/// Returns true when the item count exceeds size over item size. With size 120 and
+		/// default item size 60, more than 2 items needs the scrollbar.
 		/// </summary>
 		public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
@@ -181,7 +181,7 @@ namespace DriverEasyWPF.Converter
 				// A zero count or zero size leaves the target unchanged instead of forcing false.
 				if (numberofImgRowOrColum != 0 && actualWidthOrHeightOfWrapPanel != 0)
 				{
-					if (numberofImgRowOrColum > (actualWidthOrHeightOfWrapPanel * actualWidthOrHeightOfWrapPanel / imageHeightOr))
+					if (numberofImgRowOrColum > (actualWidthOrHeightOfWrapPanel / imageHeightOr))
 					{
 						return true;
 					}
