@@ -51,10 +51,10 @@ namespace DriverEasyWPF.Models
         }
 
         /// <summary>
-        /// Static, so it holds the delegate for whichever instance last assigned a command; the
-        /// subscribed delegate is also kept reachable by the command through its event list.
+        /// Holds this instance's subscribed delegate, so a command that keeps its handlers weakly
+        /// cannot let it be collected while the combo box is alive.
         /// </summary>
-        private static EventHandler _canExecuteChangedHandler;
+        private EventHandler _canExecuteChangedHandler;
         private void HookUpCommand(ICommand oldCommand, ICommand newCommand)
         {
             if (oldCommand != null)
