@@ -23,8 +23,10 @@ namespace DriverEasyWPF.Utils.Controllers
                 TargetHeight += child.DesiredSize.Height;
             }
             // Example: 300 available over 600 of content gives 0.5.
-            scale = availableSize.Height / TargetHeight;
-            return availableSize;
+            scale = (TargetHeight > 0 && !double.IsInfinity(availableSize.Height))
+                ? availableSize.Height / TargetHeight : 1;
+            return new Size(availableSize.Width,
+                            double.IsInfinity(availableSize.Height) ? TargetHeight : availableSize.Height);
         }
         protected override Size ArrangeOverride(Size finalSize)
         {
