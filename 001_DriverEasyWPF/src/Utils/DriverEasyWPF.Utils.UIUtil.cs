@@ -481,6 +481,8 @@ namespace DriverEasyWPF.Utils
 			//get parent item
 			DependencyObject parentObject = LogicalTreeHelper.GetParent(child);
 
+			if (parentObject == null) return null;
+
 			if (parentObject is ISendGAble)
 			{
 				return parentObject as ISendGAble;
