@@ -36,20 +36,21 @@ namespace DriverEasyWPF.Utils
                 foreach (var driverItem in driverViewModelCollection) driverItem.IsFirstItem = false;
 
 
+                System.Collections.Generic.IEnumerable<DriverViewModel> orderedDrivers = driverViewModelCollection;
                 if (needOrderByDescending)
                 {
-                    driverViewModelCollection.OrderByDescending(driverViewModel => driverViewModel.InsideDeviceViewModelList[0].Desc);
+                    orderedDrivers = driverViewModelCollection.OrderByDescending(driverViewModel => driverViewModel.InsideDeviceViewModelList[0].Desc);
                 }
 
                 if (itemPosition.Equals(DriverEasyWPF.Models.ItemPosition.First))
                 {
-                    driverViewModelCollection.First().IsFirstItem = true;
+                    orderedDrivers.First().IsFirstItem = true;
                 }
                 else
                 {
                     // Any position other than First flags the last element, still through
                     // IsFirstItem.
-                    driverViewModelCollection.Last().IsFirstItem = true;
+                    orderedDrivers.Last().IsFirstItem = true;
                 }
             }
         }
