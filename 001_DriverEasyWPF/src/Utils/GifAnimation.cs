@@ -85,6 +85,7 @@ namespace DriverEasyWPF.Utils
 				this.frameList.Clear();
 			}
 			this.frameList = null;
+			this.canvas.Children.Clear();
 			this.frameCounter = 0;
 			this.numberOfFrames = 0;
 			this.numberOfLoops = -1;
@@ -309,6 +310,10 @@ namespace DriverEasyWPF.Utils
 		public void StartAnimation()
 		{
 			// Advances one frame immediately instead of waiting for the timer.
+			if (this.frameTimer == null)
+			{
+				return;
+			}
 			this.NextFrame(null, null);
 		}
 
