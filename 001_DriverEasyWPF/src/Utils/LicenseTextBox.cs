@@ -136,8 +136,8 @@ namespace DriverEasyWPF.Utils
                                         }
 
                                         // A full last group gets a trailing separator only while
-                                        // the raw text is shorter than 5*BasicLength.
-                                        if (originalOrignalStr.Length < 5 * BasicLength && lastStr.Length == BasicLength)
+                                        // the raw text is shorter than SumCount*BasicLength.
+                                        if (originalOrignalStr.Length < SumCount * BasicLength && lastStr.Length == BasicLength)
                                         {
                                             sb.Append(SpChar);
                                         }
