@@ -38,7 +38,7 @@ namespace DriverEasyWPF.Utils
             if ((dependencyObject as System.Windows.Controls.ProgressBar).Value > (double)e.NewValue)
             {
                 var animation = new DoubleAnimation((double)e.NewValue, (double)e.NewValue, new TimeSpan(0, 0, 0, 0, 500));
-                (dependencyObject as System.Windows.Controls.ProgressBar).BeginAnimation(System.Windows.Controls.ProgressBar.ValueProperty, animation, HandoffBehavior.Compose);
+                (dependencyObject as System.Windows.Controls.ProgressBar).BeginAnimation(System.Windows.Controls.ProgressBar.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
             }
             else if ((double)e.OldValue < (double)e.NewValue)
             {
@@ -46,14 +46,14 @@ namespace DriverEasyWPF.Utils
                 if ((double)e.OldValue == 0.0 && (double)e.NewValue != 0.0)
                 {
                     var animation = new DoubleAnimation((double)e.OldValue, (double)e.NewValue, new TimeSpan(0, 0, 0, 0, 250));
-                    (dependencyObject as System.Windows.Controls.ProgressBar).BeginAnimation(System.Windows.Controls.ProgressBar.ValueProperty, animation, HandoffBehavior.Compose);
+                    (dependencyObject as System.Windows.Controls.ProgressBar).BeginAnimation(System.Windows.Controls.ProgressBar.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
                 }
                 else
                 {
                     // Later increases start from the bar's current Value, which may still be
                     // mid-animation, so quick successive updates continue smoothly.
                     var animation = new DoubleAnimation((dependencyObject as System.Windows.Controls.ProgressBar).Value, (double)e.NewValue, new TimeSpan(0, 0, 0, 0, 250));
-                    (dependencyObject as System.Windows.Controls.ProgressBar).BeginAnimation(System.Windows.Controls.ProgressBar.ValueProperty, animation, HandoffBehavior.Compose);
+                    (dependencyObject as System.Windows.Controls.ProgressBar).BeginAnimation(System.Windows.Controls.ProgressBar.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
                 }
             }
         }
