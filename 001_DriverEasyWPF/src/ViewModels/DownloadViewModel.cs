@@ -421,11 +421,11 @@ namespace DriverEasyWPF.ViewModels
         public DownloadViewModel()
         {
             this.Language = DriverEasyWPF.Language.GetInstance();
+            this.CompletedDriverViewModel = new DeviceListViewModel(false);
+            this.CompletedDriverViewModel.DriverViewModelList = new ObservableCollection<DriverViewModel>();
            
             this.LoadDataFromDriversFile();
             this.LoadUptoDateDevcies();
-            this.CompletedDriverViewModel = new DeviceListViewModel(false);
-            this.CompletedDriverViewModel.DriverViewModelList = new ObservableCollection<DriverViewModel>();
 
             this.DownloadAllCommand = new DelegateCommand();
             this.ClickInstallCommand = new DelegateCommand();
@@ -1052,8 +1052,9 @@ namespace DriverEasyWPF.ViewModels
         /// </summary>
         private void timer_Tick(object object_0, EventArgs eventArgs_0, Grid grid_0)
         {
-            dispatcherTimer_0.Stop();
-            DriverViewModel driverViewModel = dispatcherTimer_0.Tag as DriverViewModel;
+            System.Windows.Threading.DispatcherTimer timer = (System.Windows.Threading.DispatcherTimer)object_0;
+            timer.Stop();
+            DriverViewModel driverViewModel = timer.Tag as DriverViewModel;
             HiddenItem(driverViewModel, true);
         }
         /// <summary>
