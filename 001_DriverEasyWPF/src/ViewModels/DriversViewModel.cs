@@ -226,6 +226,7 @@ namespace DriverEasyWPF.ViewModels
             this.Children.Add(children);
             children.Parent = this;
             children.IsChecked = isChecked;
+            this.VerifyCheckState();
         }
 
         public int SelectedCategoryNumber;
