@@ -754,7 +754,7 @@ namespace DriverEasyWPF.ViewModels
             }
             if (feedbackToSend.IsFromSendInfo && File.Exists(feedbackToSend.UserInfoFile.ExportZipFilePath))
             {
-                dictionary.Add("msinfofile", new FileParameter(feedbackToSend.UserInfoFile.ExportZipFilePath));
+                dictionary["msinfofile"] = new FileParameter(feedbackToSend.UserInfoFile.ExportZipFilePath);
             }
             return dictionary;
         }
@@ -876,8 +876,8 @@ namespace DriverEasyWPF.ViewModels
             }
             else if (e.Error != null)
             {
-                // An export error keeps the non-sending status but carries the exception.
-                this.result = new FeedbackWindowViewModel.FeedbackResult(FeedbackWindowViewModel.FeedbackStatus.SystemInfoExported, e.Error);
+                // An export error is reported as an error, carries the exception and does not send.
+                this.result = new FeedbackWindowViewModel.FeedbackResult(FeedbackWindowViewModel.FeedbackStatus.SendError, e.Error);
             }
             else if (File.Exists(feedback.SystemInfoFile.ExportZipFilePath))
             {
