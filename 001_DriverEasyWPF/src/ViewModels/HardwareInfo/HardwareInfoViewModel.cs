@@ -155,12 +155,14 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
         private int coreIndex;
 
         private System.Timers.Timer refreshTimer;
+        private System.Windows.Threading.Dispatcher uiDispatcher;
         /// <summary>
-        /// The timer starts before any section is built. If the first tick fires before the
-        /// constructor finishes, CpuViewModel or Memory may still be null.
+        /// The timer starts before any section is built. Each tick is queued on the dispatcher of
+        /// the constructing thread, so it runs only after the constructor finishes.
         /// </summary>
         private void Init_TimerRefreshInfo()
         {
+            uiDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
             refreshTimer = new Timer();
             refreshTimer.Interval = 1000;
             refreshTimer.Elapsed += (RefreshTimer_Elapsed);
@@ -179,18 +181,21 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
         }
 
         /// <summary>
-        /// This runs on a thread-pool thread every second, not on the WPF dispatcher. It refreshes
-        /// the SDK readings, then rebuilds CpuViewModel from scratch through InitCpu, which resets
-        /// CurProcessorIndex and the processor list to whatever a new CpuViewModel starts with.
+        /// This is raised on a thread-pool thread every second and queues its work on the WPF
+        /// dispatcher. It refreshes the SDK readings, then rebuilds CpuViewModel from scratch
+        /// through InitCpu, which keeps CurProcessorIndex and rebuilds the processor list.
         /// </summary>
         private void RefreshTimer_Elapsed(object sender, EventArgs e)
         {
-            CpuidHelper.RefreshInformation();
-            // InitProcessor runs on the CpuViewModel that is about to be replaced by InitCpu on
-            // the next line, so its results are overwritten in the same tick.
-            InitProcessor();
-            SetMemoryInfo();
-            InitCpu();
+            uiDispatcher.BeginInvoke(new Action(() =>
+            {
+                CpuidHelper.RefreshInformation();
+                // InitProcessor runs on the CpuViewModel that is about to be replaced by InitCpu on
+                // the next line, so its results are overwritten in the same tick.
+                InitProcessor();
+                SetMemoryInfo();
+                InitCpu();
+            }));
         }
 
         /// <summary>
@@ -200,7 +205,12 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
         /// </summary>
         private void InitCpu()
         {
+            CpuViewModel previous = CpuViewModel;
             CpuViewModel = new CpuViewModel();
+            if (previous != null)
+            {
+                CpuViewModel.CurProcessorIndex = previous.CurProcessorIndex;
+            }
 
             CpuViewModel.ChangeCpuCommand.ExecuteAction = (new Action<object>(ChangeCpu));
 
@@ -1515,9 +1525,12 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
             {
                 string name= CpuidHelper.GetDisplayAdapterName(i);
                 GraphicViewModel.GraphicNumList.Add(new SelectionItem() {ItemName = name, ItemValue = i});
-                // This runs for every adapter, so PerfLevelList accumulates the levels of all
-                // adapters. The list is never cleared, and ChangeGraphic appends to it again.
-                SetPerfLevelList(i);
+                // Only the levels of the selected adapter are listed. SetPerfLevelList clears the
+                // list first, so ChangeGraphic replaces it.
+                if (i == GraphicViewModel.CurGraphicIndex)
+                {
+                    SetPerfLevelList(i);
+                }
             }
 
             SetGraphicInfo();
@@ -1541,6 +1554,7 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
 
         public void SetPerfLevelList(int adapter_index)
         {
+            GraphicViewModel.PerfLevelList.Clear();
             for (int i = 0; i < CpuidHelper.GetDisplayAdapterNumberOfPerformanceLevels(adapter_index); i++)
             {
                 string name = CpuidHelper.GetDisplayAdapterPerformanceLevelName(adapter_index, i);
