@@ -243,7 +243,7 @@ namespace DriverEasyWPF.ViewModels
             return Path.Combine(About.GetProductPath(), history_folder_name);
         }
         /// <summary>
-        /// Parses the date with the current culture and maps it to update_history_yyyyMMdd.txt. For
+        /// Parses the date with the invariant culture and maps it to update_history_yyyyMMdd.txt. For
         /// example, "2024-03-05" becomes update_history_20240305.txt. It returns an empty string
         /// when the date cannot be parsed.
         /// </summary>
@@ -252,7 +252,7 @@ namespace DriverEasyWPF.ViewModels
             string date_format = "yyyyMMdd";
             string result = string.Empty;
             DateTime dateTime;
-            if (DateTime.TryParse(date_string, out dateTime))
+            if (DateTime.TryParse(date_string, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
             {
                 result = history_file_prefix + dateTime.ToString(date_format) + ".txt";
                 result = Path.Combine(get_folder_path_for_driver_update_history(), result);
