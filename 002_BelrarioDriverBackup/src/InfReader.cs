@@ -164,11 +164,11 @@ namespace Belrario.Driver.Backup
                 return false;
             }
 
-            // This is a byte count used both for the allocation and for nSize, which the API
-            // treats as characters. Returning nSize-2 means the section was truncated and is
+            // This is a character count used for nSize, and the allocation is sized in bytes from
+            // it. Returning nSize-2 means the section was truncated and is
             // reported as failure.
             uint MAX_BUFFER = 32767;
-            IntPtr pReturnedString = Marshal.AllocCoTaskMem((int)MAX_BUFFER);
+            IntPtr pReturnedString = Marshal.AllocCoTaskMem((int)MAX_BUFFER * Marshal.SystemDefaultCharSize);
             uint bytesReturned = GetPrivateProfileSection(appName, pReturnedString, MAX_BUFFER, path);
             if (bytesReturned == MAX_BUFFER - 2 || bytesReturned == 0)
             {
@@ -303,7 +303,7 @@ namespace Belrario.Driver.Backup
 
                     if (strs.Length >= 2)
                     {
-                        string id = strs[1].ToLower().Trim();
+                        string id = RemoveComment(strs[1]).ToLower().Trim();
                         if (!HardwareIds.Contains(id))
                         {
                             HardwareIds.Add(id);
@@ -349,7 +349,7 @@ namespace Belrario.Driver.Backup
                     GetModleHardwareIds(list, name);
                     for (int i = 1; i < strs.Length; i++)
                     {
-                        GetModleHardwareIds(list, string.Format("{0}.{1}", name, strs[i].Trim()));
+                        GetModleHardwareIds(list, string.Format("{0}.{1}", name, RemoveComment(strs[i])));
                     }
 
                     line = sr.ReadLine();
