@@ -48,6 +48,9 @@ namespace Belrario.Driver.Core.Domain
         [DllImport("setupapi.dll", SetLastError = true)]
         public static extern bool SetupDiLoadClassIcon(ref WIN_GUID classGuid, out IntPtr largeIcon, out IntPtr miniIconIndex);
 
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern bool DestroyIcon(IntPtr hIcon);
+
         [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern bool SetupCopyOEMInf(string sourceInfFileName, string oemSourceMediaLocation, OemSourceMediaType oemSourceMediaType,
             OemCopyStyle copyStyle, StringBuilder destinationInfFileName, int destinationInfFileNameSize, IntPtr requiredSize, StringBuilder destinationInfFileNameComponent);
