@@ -365,8 +365,11 @@ namespace Belrario.Driver.Core.Domain
                 // The product is computed in long before the cast, so large byte counts do not
                 // overflow int. The result is capped at 100 when more data exists on disk than was
                 // declared.
-                DownloadProgress = Math.Min((int)(infStruLength * 100 / TotalFileSize), 100);
-                DoubleDownloadProgress = Math.Min(((infStruLength * 100d) / Convert.ToDouble(TotalFileSize)), 100);
+                if (TotalFileSize > 0)
+                {
+                    DownloadProgress = Math.Min((int)(infStruLength * 100 / TotalFileSize), 100);
+                    DoubleDownloadProgress = Math.Min(((infStruLength * 100d) / Convert.ToDouble(TotalFileSize)), 100);
+                }
                 return;
             }
             if (System.IO.File.Exists(LocalFilePath))
@@ -920,8 +923,11 @@ namespace Belrario.Driver.Core.Domain
                 long infStruLength = 0;
                 // infStruLength is always 0 here, so the result is 0 whenever TotalFileSize is
                 // non-zero.
-                DownloadProgress = Math.Min((int)(infStruLength * 100 / TotalFileSize), 100);
-                DoubleDownloadProgress = Math.Min(((infStruLength * 100d) / Convert.ToDouble(TotalFileSize)), 100);
+                if (TotalFileSize > 0)
+                {
+                    DownloadProgress = Math.Min((int)(infStruLength * 100 / TotalFileSize), 100);
+                    DoubleDownloadProgress = Math.Min(((infStruLength * 100d) / Convert.ToDouble(TotalFileSize)), 100);
+                }
                 return;
             }
             if (System.IO.File.Exists(LocalFilePath))
