@@ -149,6 +149,9 @@ namespace Belrario.Driver.Core.Domain
         /// </summary>
         private static Settings settings;
 
+        [ThreadStatic]
+        private static bool reportingMachineGuidFailure;
+
         /// <summary>
         /// Google Analytics 页面统计
         /// </summary>
@@ -537,9 +540,20 @@ namespace Belrario.Driver.Core.Domain
             catch (Exception e)
             {
                 // On failure this reports an exception hit, which calls GetPublicPart and so this
-                // method again; with the key still missing each report starts another, without
-                // end. GoogleAnalytics.version is the protocol string "v=1", not the app version.
-                ExceptionAnalytics(GoogleAnalytics.version, Belrario.Driver.Core.Util.Utility.get_inner_excetion_message(e),0);
+                // method again; nested failures during that report are not reported again.
+                // GoogleAnalytics.version is the protocol string "v=1", not the app version.
+                if (!reportingMachineGuidFailure)
+                {
+                    reportingMachineGuidFailure = true;
+                    try
+                    {
+                        ExceptionAnalytics(GoogleAnalytics.version, Belrario.Driver.Core.Util.Utility.get_inner_excetion_message(e),0);
+                    }
+                    finally
+                    {
+                        reportingMachineGuidFailure = false;
+                    }
+                }
             }
 
             return guid;
