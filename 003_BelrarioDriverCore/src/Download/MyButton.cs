@@ -35,13 +35,16 @@ namespace Belrario.Driver.Core.Download
             base.OnClick(e);
             if (doubleClicked)
             {
-                // A second click later than the system double-click time does not reset the state,
-                // so the next click is compared with the same old start time. DoubleClick throws
-                // if no handler is attached.
+                // A second click later than the system double-click time starts a new pair from
+                // that click. DoubleClick is raised only if a handler is attached.
                 if ((DateTime.Now - beginTime).TotalMilliseconds < SystemInformation.DoubleClickTime)
                 {
-                    DoubleClick(this, e);
+                    DoubleClick?.Invoke(this, e);
                     doubleClicked = false;
+                }
+                else
+                {
+                    beginTime = DateTime.Now;
                 }
             }
             else
