@@ -220,9 +220,9 @@ partial class InfParser
             {
                 string text = array[i];
                 // A CopyFiles entry starting with '@' names a single file directly; anything else
-                // names a file-list section to read. The test runs before Trim, so " @x" is
-                // treated as a section name.
-                if (text.StartsWith("@"))
+                // names a file-list section to read. The test runs on the trimmed entry, so " @x"
+                // is treated as a single file.
+                if (text.Trim().StartsWith("@"))
                 {
                     files.Add(new InstallFile(text.Trim().Substring(1)));
                 }
