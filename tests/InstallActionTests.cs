@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Belrario.Driver.Core.Domain;
+using Install = Belrario.Driver.Core.Install;
 using Xunit;
 
 namespace Belrario.Tests
@@ -87,6 +88,22 @@ namespace Belrario.Tests
 
                 Assert.Single(run.Messages);
                 Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));
+            }
+        }
+
+        [Fact]
+        public void TheNearestOlderOsSectionOfAnInfIsTaken()
+        {
+            using (DriverInstallRun run = new DriverInstallRun())
+            {
+                Write(run, "net.inf", DriverInstallRun.Inf(Id).Replace("Models,NTamd64", "Models,NTamd64.6.0,NTamd64.6.2")
+                    .Replace("[Models.NTamd64]\r\n%Desc%=Install, " + Id, "[Models.NTamd64.6.0]\r\n%Desc%=Vista, " + Id + "\r\n\r\n[Models.NTamd64.6.2]\r\n%Desc%=Eight, " + Id));
+                Install.DriverPackage package = new Install.DriverPackageParser().Parse(new DirectoryInfo(run.Folder));
+                Device device = new Device { HardwareIdArray = new[] { Id }, CompatibleIds = new string[0] };
+
+                Install.Inf inf = new Install.InfFinder(package).FindBestMatchInf(new Dictionary<string, Install.Inf>(), device, new OsVersion("amd64", new System.Version(6, 3)));
+
+                Assert.Equal("Eight", inf.MatchInf.InstallSectionName);
             }
         }
     }

@@ -224,6 +224,7 @@ namespace Belrario.Driver.Core.Install
                 }
             }
 
+            List<TargetOsVersion> lowerMinorVersions = new List<TargetOsVersion>();
             using (enumerator = model.OsVersionList.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -233,9 +234,14 @@ namespace Belrario.Driver.Core.Install
                     string architecture = string.IsNullOrEmpty(current.Architecture) ? TargetOsVersion.Architecture32 : current.Architecture;
                     if (!string.IsNullOrEmpty(current.OSMajorVersion) && !string.IsNullOrEmpty(current.OSMinorVersion) && architecture.Equals(osVersion.Architecture) && Convert.ToInt32(current.OSMajorVersion) == osVersion.Version.Major && Convert.ToInt32(current.OSMinorVersion) < osVersion.Version.Minor)
                     {
-                        list.Add(current);
+                        lowerMinorVersions.Add(current);
                     }
                 }
+            }
+            // The nearest lower minor comes first.
+            foreach (TargetOsVersion item in lowerMinorVersions.OrderByDescending(t => Convert.ToInt32(t.OSMinorVersion)))
+            {
+                list.Add(item);
             }
 
             using (enumerator = model.OsVersionList.GetEnumerator())
@@ -257,8 +263,8 @@ namespace Belrario.Driver.Core.Install
                 {
                     TargetOsVersion current = enumerator.Current;
                     // Unlike the loops above, this one does not default an empty architecture, so
-                    // a null Architecture here would throw.
-                    if (string.IsNullOrEmpty(current.OSMajorVersion) && current.Architecture.Equals(osVersion.Architecture))
+                    // a section with no Architecture is not taken here.
+                    if (string.IsNullOrEmpty(current.OSMajorVersion) && osVersion.Architecture.Equals(current.Architecture))
                     {
                         list.Add(current);
                     }
@@ -280,8 +286,8 @@ namespace Belrario.Driver.Core.Install
                 while (enumerator.MoveNext())
                 {
                     TargetOsVersion current = enumerator.Current;
-                    // RawText must be non-null here, or Equals throws.
-                    if (current.RawText.Equals("nt", StringComparison.OrdinalIgnoreCase))
+                    // A null RawText does not match here.
+                    if (string.Equals(current.RawText, "nt", StringComparison.OrdinalIgnoreCase))
                     {
                         list.Add(current);
                     }
