@@ -168,9 +168,8 @@ class MyIniFile
                     }
                     else
                     {
-                        // A line with no '=' has no array[1], so this throws
-                        // IndexOutOfRangeException.
-                        string value = array[1].Split(new char[]
+                        // A line with no '=' has no array[1], so its value is taken as empty.
+                        string value = (array.Length > 1 ? array[1] : string.Empty).Split(new char[]
                         {
                             ';'
                         })[0].Trim();
@@ -219,7 +218,7 @@ class MyIniFile
             {
                 // The return count excludes the final terminator, and num - 1 also drops the null
                 // after the last entry, so Split does not yield a trailing empty line.
-                string source = Marshal.PtrToStringAuto(buffer, (int)(num - 1u));
+                string source = Marshal.PtrToStringAnsi(buffer, (int)(num - 1u));
                 // new char[1] holds a single '\0', so this splits the double-null-terminated block
                 // into one "key=value" string per entry.
                 lines = source.Split(new char[1]);
@@ -412,7 +411,7 @@ class MyIniFile
                 // does not exist adds nothing.
                 for (int i = 1; i < array.Length; i++)
                 {
-                    this.AddHardwareIds(list, string.Format("{0}.{1}", text2, array[i]));
+                    this.AddHardwareIds(list, string.Format("{0}.{1}", text2, this.StripComment(array[i])));
                 }
                 text = stringReader.ReadLine();
             }
