@@ -477,8 +477,9 @@ namespace Belrario.Driver.Core.Scan
         /// <summary>
         /// Windows Update drivers fill devices that have no offer yet, if they are newer than the
         /// installed driver. They overwrite an existing offer only when strictly newer. On
-        /// overwrite, MatchedDeviceId and MatchedDevice keep their earlier values. A FileSize above
-        /// int.MaxValue makes Convert.ToInt32 throw OverflowException.
+        /// overwrite, MatchedDeviceId, MatchedDevice and ClassGuid keep their earlier values, and the
+        /// server package's own fields are cleared. A FileSize above int.MaxValue makes
+        /// Convert.ToInt32 throw OverflowException.
         /// </summary>
         public IList<NtordeVik> MergeNtordeVik(IList<WUA.WUADriver> windowsUpdateResult, IDictionary<string, Category> classList)
         {
@@ -520,6 +521,11 @@ namespace Belrario.Driver.Core.Scan
                                     device.NtordeVik.Version = string.Empty;
                                     device.NtordeVik.FromWindowUpdate = true;
                                     device.NtordeVik.Provider = driver.Provider;
+                                    device.NtordeVik.IsInfStru = false;
+                                    device.NtordeVik.InfStruLocation = null;
+                                    device.NtordeVik.TotalFileSize = 0;
+                                    device.NtordeVik.MfgFilePath = null;
+                                    device.NtordeVik.SignerInformation = null;
                                 }
                             }
                         }
