@@ -165,7 +165,7 @@ public class PnPEntityManager
                 }
             }
 
-            if (pnpEntityWorkingDeviceDic.ContainsKey(devicePath))
+            if (pnpEntityWorkingDeviceDic.ContainsKey(devicePath.ToLower()))
             {
                 return true;
             }
@@ -401,6 +401,10 @@ public class PnPEntityManager
             if (curPnPDevice == null && newPnPDevice == null)
             {
                 return true;
+            }
+            if (curPnPDevice == null || newPnPDevice == null)
+            {
+                return false;
             }
             // Two devices that are both present-but-stopped also count as the same status.
             if ((curPnPDevice.IsPluggin() && newPnPDevice.IsPluggin()) || (curPnPDevice.IsNotUnplugged() && newPnPDevice.IsNotUnplugged()))
