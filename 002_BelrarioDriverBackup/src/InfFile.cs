@@ -335,9 +335,7 @@ namespace Belrario.Driver.Backup
                 string fileName = infReader.GetValue("Version", "LayoutFile");
                 if (!string.IsNullOrEmpty(fileName))
                 {
-                    // Items are not trimmed, so "a.inf, b.inf" keeps a leading space on the second
-                    // name.
-                    _layoutFileName.AddRange(fileName.Split(','));
+                    _layoutFileName.AddRange(Array.ConvertAll(fileName.Split(','), f => f.Trim()));
                 }
 
                 return _layoutFileName;
@@ -365,7 +363,7 @@ namespace Belrario.Driver.Backup
                 string fileName = infReader.GetValue(InstallSection, "Include");
                 if (!string.IsNullOrEmpty(fileName))
                 {
-                    _includeFileName.AddRange(fileName.Split(','));
+                    _includeFileName.AddRange(Array.ConvertAll(fileName.Split(','), f => f.Trim()));
                 }
 
                 return _includeFileName;

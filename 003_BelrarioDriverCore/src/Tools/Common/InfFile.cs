@@ -149,7 +149,7 @@ namespace Belrario.Driver.Core.Tools.Common
                 layoutFileName = new List<string>();
                 string files = infParser.GetValue("Version", "LayoutFile");
                 if (!string.IsNullOrEmpty(files))
-                    layoutFileName.AddRange(files.Split(','));
+                    layoutFileName.AddRange(Array.ConvertAll(files.Split(','), f => f.Trim()));
                 return layoutFileName;
             }
         }
@@ -166,7 +166,7 @@ namespace Belrario.Driver.Core.Tools.Common
                 // even when it was empty.
                 string files = infParser.GetValue(InstallSection, "Include");
                 if (!string.IsNullOrEmpty(files))
-                    includeFileName.AddRange(files.Split(','));
+                    includeFileName.AddRange(Array.ConvertAll(files.Split(','), f => f.Trim()));
                 return includeFileName;
             }
         }
