@@ -195,7 +195,7 @@ namespace Belrario.DriverInstall.Install.Component
 			{
 				foreach (string fileOrFilelist in copyfiles.Split(','))
 				{
-	                if (fileOrFilelist.StartsWith(@"@"))
+	                if (fileOrFilelist.Trim().StartsWith(@"@"))
 	                {
 	                    installFileList.Add(new InstallFile(fileOrFilelist.Trim().Substring(1)));
 	                }
@@ -278,7 +278,7 @@ namespace Belrario.DriverInstall.Install.Component
         	}
         	if(!string.IsNullOrEmpty(diskPath)&&diskPath.StartsWith(@"."))
         	{
-        		diskPath=diskPath.Substring(diskPath.IndexOf('\\'));
+        		diskPath=diskPath.IndexOf('\\')>=0?diskPath.Substring(diskPath.IndexOf('\\')):string.Empty;
         	}
         	
         	installFile.TagOrCabFile=tagOrCabFile;
