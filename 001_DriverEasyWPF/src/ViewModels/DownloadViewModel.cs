@@ -28,37 +28,37 @@ namespace DriverEasyWPF.ViewModels
         public static readonly string NETWORK_CLASS_GUID = "{4d36e972-e325-11ce-bfc1-08002be10318}";
 
         #region Fields
-        private System.Windows.Threading.DispatcherTimer dispatcherTimer_0;
-        private MainWindowViewModel mainWindowViewModel_0;
-        private Language language_0;
-        private DeviceListViewModel deviceListViewModel_0;
-        private DeviceListViewModel deviceListViewModel_1;
-        private DeviceListViewModel deviceListViewModel_2;
-        private UptoDateDeviceListViewModel uptoDateDeviceListViewModel_0;
-        private DeviceListViewModel deviceListViewModel_3;
-        private DeviceListViewModel deviceListViewModel_4;
-        private int int_0;
-        private bool bool_0 = false;
-        private bool bool_1 = false;
-        private bool bool_2 = true;
-        private List<Device> list_0;
-        private int int_1;
-        private DelegateCommand delegateCommand_0;
-        private DelegateCommand delegateCommand_1;
-        private DelegateCommand delegateCommand_2;
-        private DelegateCommand delegateCommand_3;
-        private DelegateCommand delegateCommand_4;
-        private DelegateCommand delegateCommand_5;
-        private DelegateCommand delegateCommand_6;
-        private DelegateCommand delegateCommand_7;
-        private DelegateCommand delegateCommand_8;
-        private DelegateCommand delegateCommand_9;
-        private DelegateCommand delegateCommand_10;
-        private DelegateCommand delegateCommand_11;
-        private DelegateCommand delegateCommand_12;
-        private DelegateCommand delegateCommand_13;
-        private DelegateCommand delegateCommand_14;
-        private DelegateCommand delegateCommand_15;
+        private System.Windows.Threading.DispatcherTimer hideTimer;
+        private MainWindowViewModel mainVM;
+        private Language language;
+        private DeviceListViewModel missDeviceListViewModel;
+        private DeviceListViewModel newDeviceListViewModel;
+        private DeviceListViewModel unplugedDeviceListViewModel;
+        private UptoDateDeviceListViewModel uptoDateViewModel;
+        private DeviceListViewModel completedDriverViewModel;
+        private DeviceListViewModel ignoreDriverViewModel;
+        private int totalDeviceCount;
+        private bool isZeroDevice = false;
+        private bool isScanCongratulation = false;
+        private bool isShowCompletedList = true;
+        private List<Device> uptoDateDeviceList;
+        private int selectedDriverNum;
+        private DelegateCommand clickDriverNameCommand;
+        private DelegateCommand mouseEnterStatusImgCommand;
+        private DelegateCommand clickUpdateCommand;
+        private DelegateCommand clickDetailCommand;
+        private DelegateCommand selectDriverCommand;
+        private DelegateCommand selectDeviceCommand;
+        private DelegateCommand downloadAllCommand;
+        private DelegateCommand clickInstallCommand;
+        private DelegateCommand viewDetailCommand;
+        private DelegateCommand deleteDriverFileCommand;
+        private DelegateCommand openFileLocationCommand;
+        private DelegateCommand skipUpdateCommand;
+        private DelegateCommand showSelectedHiddenDeviceCommand;
+        private DelegateCommand rollbackDriverCommand;
+        private DelegateCommand clickRollbackDriverInHistoryCommand;
+        private DelegateCommand clickMoreCommand;
         #endregion
 
         #region Properties
@@ -69,11 +69,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return language_0;
+                return language;
             }
             set
             {
-                this.language_0 = value;
+                this.language = value;
                 this.RaisePropertyChanged("Language");
             }
         }
@@ -81,11 +81,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.deviceListViewModel_0;
+                return this.missDeviceListViewModel;
             }
             set
             {
-                this.deviceListViewModel_0 = value;
+                this.missDeviceListViewModel = value;
                 this.RaisePropertyChanged("MissDeviceListViewModel");
             }
         }
@@ -93,11 +93,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.deviceListViewModel_1;
+                return this.newDeviceListViewModel;
             }
             set
             {
-                this.deviceListViewModel_1 = value;
+                this.newDeviceListViewModel = value;
                 this.RaisePropertyChanged("NewDeviceListViewModel");
             }
         }
@@ -105,11 +105,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.deviceListViewModel_2;
+                return this.unplugedDeviceListViewModel;
             }
             set
             {
-                this.deviceListViewModel_2 = value;
+                this.unplugedDeviceListViewModel = value;
                 this.RaisePropertyChanged("UnplugedDeviceListViewModel");
             }
         }
@@ -117,11 +117,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return uptoDateDeviceListViewModel_0;
+                return uptoDateViewModel;
             }
             set
             {
-                uptoDateDeviceListViewModel_0 = value;
+                uptoDateViewModel = value;
                 RaisePropertyChanged("UptoDateViewModel");
             }
         }
@@ -129,11 +129,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.deviceListViewModel_3;
+                return this.completedDriverViewModel;
             }
             set
             {
-                this.deviceListViewModel_3 = value;
+                this.completedDriverViewModel = value;
                 this.RaisePropertyChanged("CompletedDriverViewModel");
             }
         }
@@ -141,11 +141,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.deviceListViewModel_4;
+                return this.ignoreDriverViewModel;
             }
             set
             {
-                this.deviceListViewModel_4 = value;
+                this.ignoreDriverViewModel = value;
                 this.RaisePropertyChanged("IgnoreDriverViewModel");
             }
         }
@@ -153,11 +153,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.int_0;
+                return this.totalDeviceCount;
             }
             set
             {
-                this.int_0 = value;
+                this.totalDeviceCount = value;
                 this.RaisePropertyChanged("TotalDeviceCount");
             }
         }
@@ -165,11 +165,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.mainWindowViewModel_0;
+                return this.mainVM;
             }
             set
             {
-                this.mainWindowViewModel_0 = value;
+                this.mainVM = value;
             }
         }
         /// <summary>
@@ -199,11 +199,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.bool_0;
+                return this.isZeroDevice;
             }
             set
             {
-                bool_0 = value;
+                isZeroDevice = value;
                 RaisePropertyChanged("IsZeroDevice");
             }
         }
@@ -211,68 +211,68 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return this.bool_1;
+                return this.isScanCongratulation;
             }
             set
             {
-                this.bool_1 = value;
+                this.isScanCongratulation = value;
                 this.RaisePropertyChanged("IsScanCongratulation");
             }
         }
-        public List<Device> UptoDateDeviceList { get => list_0; set { list_0 = value; RaisePropertyChanged("UptoDateDeviceList"); } }
+        public List<Device> UptoDateDeviceList { get => uptoDateDeviceList; set { uptoDateDeviceList = value; RaisePropertyChanged("UptoDateDeviceList"); } }
         //
         // 摘要:
         //     获取或设置表示CompletedDriver是否处于打开下拉状态(默认true)。
-        public bool IsShowCompletedList { get => bool_2; set { bool_2 = value; RaisePropertyChanged("IsShowCompletedList"); } }
+        public bool IsShowCompletedList { get => isShowCompletedList; set { isShowCompletedList = value; RaisePropertyChanged("IsShowCompletedList"); } }
 
         //
         // 摘要:
         //     获取或设置选中的驱动数目。
-        public int Selected_Driver_Num { get => int_1; set { int_1 = value; RaisePropertyChanged("Selected_Driver_Num"); } }
+        public int Selected_Driver_Num { get => selectedDriverNum; set { selectedDriverNum = value; RaisePropertyChanged("Selected_Driver_Num"); } }
 
         #region mvvm
         public DelegateCommand ClickDriverNameCommand
         {
             get
             {
-                return delegateCommand_0;
+                return clickDriverNameCommand;
             }
             set
             {
-                delegateCommand_0 = value;
+                clickDriverNameCommand = value;
             }
         }
         public DelegateCommand MouseEnterStatusImgCommand
         {
             get
             {
-                return delegateCommand_1;
+                return mouseEnterStatusImgCommand;
             }
             set
             {
-                delegateCommand_1 = value;
+                mouseEnterStatusImgCommand = value;
             }
         }
         public DelegateCommand ClickUpdateCommand
         {
             get
             {
-                return delegateCommand_2;
+                return clickUpdateCommand;
             }
             set
             {
-                delegateCommand_2 = value;
+                clickUpdateCommand = value;
             }
         }
         public DelegateCommand ClickDetailCommand
         {
             get
             {
-                return delegateCommand_3;
+                return clickDetailCommand;
             }
             set
             {
-                delegateCommand_3 = value;
+                clickDetailCommand = value;
             }
         }
         /// <summary>
@@ -282,11 +282,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return delegateCommand_4;
+                return selectDriverCommand;
             }
             set
             {
-                delegateCommand_4 = value;
+                selectDriverCommand = value;
             }
         }
         /// <summary>
@@ -296,11 +296,11 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return delegateCommand_5;
+                return selectDeviceCommand;
             }
             set
             {
-                delegateCommand_5 = value;
+                selectDeviceCommand = value;
             }
         }
         /// <summary>
@@ -310,110 +310,110 @@ namespace DriverEasyWPF.ViewModels
         {
             get
             {
-                return delegateCommand_6;
+                return downloadAllCommand;
             }
             set
             {
-                delegateCommand_6 = value;
+                downloadAllCommand = value;
             }
         }
         public DelegateCommand ClickInstallCommand
         {
             get
             {
-                return delegateCommand_7;
+                return clickInstallCommand;
             }
             set
             {
-                delegateCommand_7 = value;
+                clickInstallCommand = value;
             }
         }
         public DelegateCommand ViewDetailCommand
         {
             get
             {
-                return delegateCommand_8;
+                return viewDetailCommand;
             }
             set
             {
-                delegateCommand_8 = value;
+                viewDetailCommand = value;
             }
         }
         public DelegateCommand DeleteDriverFileCommand
         {
             get
             {
-                return delegateCommand_9;
+                return deleteDriverFileCommand;
             }
             set
             {
-                delegateCommand_9 = value;
+                deleteDriverFileCommand = value;
             }
         }
         public DelegateCommand OpenFileLocationCommand
         {
             get
             {
-                return delegateCommand_10;
+                return openFileLocationCommand;
             }
             set
             {
-                delegateCommand_10 = value;
+                openFileLocationCommand = value;
             }
         }
         public DelegateCommand SkipUpdateCommand
         {
             get
             {
-                return delegateCommand_11;
+                return skipUpdateCommand;
             }
             set
             {
-                delegateCommand_11 = value;
+                skipUpdateCommand = value;
             }
         }
         public DelegateCommand ShowSelectedHiddenDeviceCommand
         {
             get
             {
-                return delegateCommand_12;
+                return showSelectedHiddenDeviceCommand;
             }
             set
             {
-                delegateCommand_12 = value;
+                showSelectedHiddenDeviceCommand = value;
             }
         }
         public DelegateCommand RollbackDriverCommand
         {
             get
             {
-                return delegateCommand_13;
+                return rollbackDriverCommand;
             }
             set
             {
-                delegateCommand_13 = value;
+                rollbackDriverCommand = value;
             }
         }
         public DelegateCommand ClickRollbackDriverInHistoryCommand
         {
             get
             {
-                return delegateCommand_14;
+                return clickRollbackDriverInHistoryCommand;
             }
             set
             {
-                delegateCommand_14 = value;
+                clickRollbackDriverInHistoryCommand = value;
             }
         }
         public DelegateCommand Click_More_Command
         {
             get
             {
-                return delegateCommand_15;
+                return clickMoreCommand;
             }
             set
             {
-                delegateCommand_15 = value;
+                clickMoreCommand = value;
             }
         }
         #endregion
@@ -985,7 +985,7 @@ namespace DriverEasyWPF.ViewModels
             // driver, in that order.
             List<object> objectList = (List<object>)parameter;
             MainWindow windowOwner = (MainWindow)objectList[0];
-            ItemsControl itemsControl_0 = objectList[1] as ItemsControl;
+            ItemsControl itemsControl = objectList[1] as ItemsControl;
             Grid grid = objectList[2] as Grid;
             DriverViewModel driverViewModel = objectList[3] as DriverViewModel;
 
@@ -993,7 +993,7 @@ namespace DriverEasyWPF.ViewModels
                 , CMessageBoxImage.Information, CMessageBoxDefaultButton.Yes, windowOwner, windowOwner.busyDecorator_0)
                 .Equals(CMessageBoxResult.Yes))
             {
-                DoDropdownAnimation(itemsControl_0, driverViewModel, grid);
+                DoDropdownAnimation(itemsControl, driverViewModel, grid);
             }
         }
         /// <summary>
@@ -1037,22 +1037,22 @@ namespace DriverEasyWPF.ViewModels
         }
 
 
-        private void ModifyGridAfterDone(DriverViewModel driverViewModel_0, Grid grid_0, double double_0)
+        private void ModifyGridAfterDone(DriverViewModel driverViewModel, Grid grid, double seconds)
         {
-            dispatcherTimer_0 = new System.Windows.Threading.DispatcherTimer();
-            dispatcherTimer_0.Tag = driverViewModel_0;
-            dispatcherTimer_0.Tick += (sender, e) => this.timer_Tick(sender, e, grid_0);
-            dispatcherTimer_0.Interval = TimeSpan.FromSeconds(double_0);
-            dispatcherTimer_0.Start();
+            hideTimer = new System.Windows.Threading.DispatcherTimer();
+            hideTimer.Tag = driverViewModel;
+            hideTimer.Tick += (sender, e) => this.timer_Tick(sender, e, grid);
+            hideTimer.Interval = TimeSpan.FromSeconds(seconds);
+            hideTimer.Start();
 
         }
         /// <summary>
         /// This is a one-shot timer. It is stopped on the first tick, and the item to hide is read
         /// back from the Tag.
         /// </summary>
-        private void timer_Tick(object object_0, EventArgs eventArgs_0, Grid grid_0)
+        private void timer_Tick(object sender, EventArgs e, Grid grid)
         {
-            System.Windows.Threading.DispatcherTimer timer = (System.Windows.Threading.DispatcherTimer)object_0;
+            System.Windows.Threading.DispatcherTimer timer = (System.Windows.Threading.DispatcherTimer)sender;
             timer.Stop();
             DriverViewModel driverViewModel = timer.Tag as DriverViewModel;
             HiddenItem(driverViewModel, true);
@@ -1241,10 +1241,10 @@ namespace DriverEasyWPF.ViewModels
             }
 
         }
-        private void Click_More_Handler(object object_0)
+        private void Click_More_Handler(object parameter)
         {
             bool isSupportRollback = false;
-            List<object> objList = object_0 as List<object>;
+            List<object> objList = parameter as List<object>;
             //LocationOfReg
             string locationOfReg = (string)objList[0];
             object masterViewModel = objList[1];
@@ -1307,11 +1307,11 @@ namespace DriverEasyWPF.ViewModels
             return deviceList_Old;
         }
 
-        private string GetDownloadProgressView(DriverFile driverFile_0)
+        private string GetDownloadProgressView(DriverFile driverFile)
         {
             // DownloadProgress is a percentage from 0 to 100. For example, a FileSize of 2,000,000
             // at 50 shows the size of 1,000,000 already downloaded.
-            return Utility.FileSizeUnit(driverFile_0.FileSize * driverFile_0.DownloadProgress / 100);
+            return Utility.FileSizeUnit(driverFile.FileSize * driverFile.DownloadProgress / 100);
         }
 
         public void refresh_selected_driver_num()
