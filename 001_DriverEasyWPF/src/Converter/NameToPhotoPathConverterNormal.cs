@@ -14,23 +14,23 @@ namespace DriverEasyWPF.Converter
     {
         public static Dictionary<string, string> ToolsMaping
         {
-            get { return NameToPhotoMaping.dictionary_0; }
-            set { NameToPhotoMaping.dictionary_0 = value; }
+            get { return NameToPhotoMaping.toolsMaping; }
+            set { NameToPhotoMaping.toolsMaping = value; }
         }
 
         public static Dictionary<string, string> OtherMaping
         {
-            get { return NameToPhotoMaping.dictionary_1; }
-            set { NameToPhotoMaping.dictionary_1 = value; }
+            get { return NameToPhotoMaping.otherMaping; }
+            set { NameToPhotoMaping.otherMaping = value; }
         }
 
         public static Dictionary<string, string> SettingsMaping
         {
-            get { return NameToPhotoMaping.dictionary_2; }
-            set { NameToPhotoMaping.dictionary_2 = value; }
+            get { return NameToPhotoMaping.settingsMaping; }
+            set { NameToPhotoMaping.settingsMaping = value; }
         }
 
-        private static Dictionary<string, string> dictionary_0 = new Dictionary<string, string>
+        private static Dictionary<string, string> toolsMaping = new Dictionary<string, string>
         {
             {
                 "Driver Backup",
@@ -58,7 +58,7 @@ namespace DriverEasyWPF.Converter
         /// Values here are folders; the key itself becomes the file name, so "btn-scan" maps to
         /// Interface/common/btn/btn-scan-n.png.
         /// </summary>
-        private static Dictionary<string, string> dictionary_1 = new Dictionary<string, string>
+        private static Dictionary<string, string> otherMaping = new Dictionary<string, string>
         {
             {
                 "cancel",
@@ -82,7 +82,7 @@ namespace DriverEasyWPF.Converter
         /// Settings entries hold full relative paths, unlike the tool and other entries, which hold
         /// only a name or folder.
         /// </summary>
-        private static Dictionary<string, string> dictionary_2 = new Dictionary<string, string>
+        private static Dictionary<string, string> settingsMaping = new Dictionary<string, string>
         {
             {
                 "General",
