@@ -269,7 +269,7 @@ namespace DriverEasyWPF.Utils.CPUID
             return I_UNDEFINED_VALUE;
         }
 
-        public void GetSPDModuleAMPProfileInfos(int spd_index, int int_0, ref int freq, ref float minCycleTime, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC)
+        public void GetSPDModuleAMPProfileInfos(int spd_index, int profile_index, ref int freq, ref float minCycleTime, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC)
         {
         }
 
@@ -278,16 +278,16 @@ namespace DriverEasyWPF.Utils.CPUID
             return I_UNDEFINED_VALUE;
         }
 
-        public void GetSPDModuleXMPProfileInfos(int spd_index, int int_0, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float nominal_voltage, ref int max_freq, ref float max_CL)
+        public void GetSPDModuleXMPProfileInfos(int spd_index, int profile_index, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float nominal_voltage, ref int max_freq, ref float max_CL)
         {
         }
 
-        public int GetSPDModuleXMPProfileNumberOfCL(int spd_index, int int_0)
+        public int GetSPDModuleXMPProfileNumberOfCL(int spd_index, int profile_index)
         {
             return I_UNDEFINED_VALUE;
         }
 
-        public void GetSPDModuleXMPProfileCLInfos(int spd_index, int int_0, int int_1, ref float frequency, ref float CL)
+        public void GetSPDModuleXMPProfileCLInfos(int spd_index, int profile_index, int cl_index, ref float frequency, ref float CL)
         {
         }
 
@@ -296,7 +296,7 @@ namespace DriverEasyWPF.Utils.CPUID
             return I_UNDEFINED_VALUE;
         }
 
-        public void GetSPDModuleEPPProfileInfos(int spd_index, int int_0, ref float frequency, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC, ref float nominal_voltage)
+        public void GetSPDModuleEPPProfileInfos(int spd_index, int profile_index, ref float frequency, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC, ref float nominal_voltage)
         {
         }
 
@@ -305,7 +305,7 @@ namespace DriverEasyWPF.Utils.CPUID
             return I_UNDEFINED_VALUE;
         }
 
-        public void GetSPDModuleProfileInfos(int spd_index, int int_0, ref float frequency, ref float CL, ref float nominal_voltage)
+        public void GetSPDModuleProfileInfos(int spd_index, int profile_index, ref float frequency, ref float CL, ref float nominal_voltage)
         {
         }
 

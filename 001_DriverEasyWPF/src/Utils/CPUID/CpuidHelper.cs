@@ -46,17 +46,17 @@ namespace DriverEasyWPF.Utils.CPUID
         /// This creates the 64-bit instance and initialises it. Calling it again replaces pSDK
         /// without closing the previous instance.
         /// </summary>
-        public static void Use64BitCPUID(bool bool_0, ref int error_code, ref int extended_error_code, string error_message, ref int dll_version)
+        public static void Use64BitCPUID(bool success, ref int error_code, ref int extended_error_code, string error_message, ref int dll_version)
         {
             pSDK = new CPUIDSDK();
-            // Each call overwrites bool_0, so only the Init result decides whether the version is
+            // Each call overwrites success, so only the Init result decides whether the version is
             // read below. The CreateInstance result is never checked on its own.
-            bool_0 = pSDK.CreateInstance();
+            success = pSDK.CreateInstance();
             // Init loads the 64-bit library from the HardwareInfo folder under the current working
             // directory, so a relative path like this depends on where the process was started. It
             // reports failure through error_code and extended_error_code as well as through its
             // return value.
-            bool_0 = pSDK.Init(".\\HardwareInfo\\", "HardwareInfo64.dll", 2147483647u, ref error_code, ref extended_error_code);
+            success = pSDK.Init(".\\HardwareInfo\\", "HardwareInfo64.dll", 2147483647u, ref error_code, ref extended_error_code);
             // A code of zero means Init raised no error, and the switch is skipped. Any nonzero
             // code ends with some text in error_message. Codes not listed below get a generic
             // "Error code N" text, for example "Error code 16".
@@ -103,7 +103,7 @@ namespace DriverEasyWPF.Utils.CPUID
             }
             // The version is read only when Init returned true, so dll_version keeps the caller's
             // value (0 from Main) after a failed setup.
-            if (bool_0)
+            if (success)
             {
                 pSDK.GetDllVersion(ref dll_version);
             }
@@ -113,16 +113,16 @@ namespace DriverEasyWPF.Utils.CPUID
         /// This creates the 32-bit instance and initialises it. Calling it again replaces pSDK_X86
         /// without closing the previous instance.
         /// </summary>
-        public static void Use32BitCPUID(bool bool_0, ref int error_code, ref int extended_error_code, string error_message, ref int dll_version)
+        public static void Use32BitCPUID(bool success, ref int error_code, ref int extended_error_code, string error_message, ref int dll_version)
         {
             pSDK_X86 = new CPUIDSDK_X86();
-            // Each call overwrites bool_0, so only the Init result decides whether the version is
+            // Each call overwrites success, so only the Init result decides whether the version is
             // read below. The CreateInstance result is never checked on its own.
-            bool_0 = pSDK_X86.CreateInstance();
+            success = pSDK_X86.CreateInstance();
             // This mirrors the 64-bit setup but loads HardwareInfo.dll. It passes the same
             // 2147483647u value, so the two editions are set up identically and differ only in the
             // file loaded.
-            bool_0 = pSDK_X86.Init(".\\HardwareInfo\\", "HardwareInfo.dll", 2147483647u, ref error_code, ref extended_error_code);
+            success = pSDK_X86.Init(".\\HardwareInfo\\", "HardwareInfo.dll", 2147483647u, ref error_code, ref extended_error_code);
             // A code of zero means Init raised no error, and the switch is skipped. Any nonzero
             // code ends with some text in error_message. Codes not listed below get a generic
             // "Error code N" text, for example "Error code 16".
@@ -169,7 +169,7 @@ namespace DriverEasyWPF.Utils.CPUID
             }
             // The version is read only when Init returned true, so dll_version keeps the caller's
             // value (0 from Main) after a failed setup.
-            if (bool_0)
+            if (success)
             {
                 pSDK_X86.GetDllVersion(ref dll_version);
             }
@@ -634,22 +634,22 @@ namespace DriverEasyWPF.Utils.CPUID
         }
 
         /// <summary>
-        /// int_0 is the profile index for the module at spd_index. The ref values receive that
+        /// profile_index is the profile index for the module at spd_index. The ref values receive that
         /// profile's timing data.
         /// </summary>
-        public static void GetSPDModuleAMPProfileInfos(int spd_index, int int_0, ref int freq, ref float minCycleTime, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC)
+        public static void GetSPDModuleAMPProfileInfos(int spd_index, int profile_index, ref int freq, ref float minCycleTime, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC)
         {
             if (OsVersion.Is64Bit())
             {
-                pSDK.GetSPDModuleAMPProfileInfos(spd_index, int_0, ref freq, ref minCycleTime, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC);
+                pSDK.GetSPDModuleAMPProfileInfos(spd_index, profile_index, ref freq, ref minCycleTime, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC);
                 return;
             }
-            pSDK_X86.GetSPDModuleAMPProfileInfos(spd_index, int_0, ref freq, ref minCycleTime, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC);
+            pSDK_X86.GetSPDModuleAMPProfileInfos(spd_index, profile_index, ref freq, ref minCycleTime, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC);
         }
 
         /// <summary>
         /// This returns how many XMP profiles the module has, and fills xmp_revision. Use the count
-        /// to bound int_0 in the XMP calls that follow.
+        /// to bound profile_index in the XMP calls that follow.
         /// </summary>
         public static int GetSPDModuleNumberOfXMPProfiles(int spd_index, ref int xmp_revision)
         {
@@ -660,46 +660,46 @@ namespace DriverEasyWPF.Utils.CPUID
             return pSDK_X86.GetSPDModuleNumberOfXMPProfiles(spd_index, ref xmp_revision);
         }
 
-        public static void GetSPDModuleXMPProfileInfos(int spd_index, int int_0, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float nominal_voltage, ref int max_freq, ref float max_CL)
+        public static void GetSPDModuleXMPProfileInfos(int spd_index, int profile_index, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float nominal_voltage, ref int max_freq, ref float max_CL)
         {
             if (OsVersion.Is64Bit())
             {
-                pSDK.GetSPDModuleXMPProfileInfos(spd_index, int_0, ref profileRCD, ref profileRAS, ref profileRP, ref nominal_voltage, ref max_freq, ref max_CL);
+                pSDK.GetSPDModuleXMPProfileInfos(spd_index, profile_index, ref profileRCD, ref profileRAS, ref profileRP, ref nominal_voltage, ref max_freq, ref max_CL);
                 return;
             }
-            pSDK_X86.GetSPDModuleXMPProfileInfos(spd_index, int_0, ref profileRCD, ref profileRAS, ref profileRP, ref nominal_voltage, ref max_freq, ref max_CL);
+            pSDK_X86.GetSPDModuleXMPProfileInfos(spd_index, profile_index, ref profileRCD, ref profileRAS, ref profileRP, ref nominal_voltage, ref max_freq, ref max_CL);
         }
 
         /// <summary>
-        /// This returns how many CL entries the XMP profile int_0 holds. Use that count to bound
-        /// int_1 in GetSPDModuleXMPProfileCLInfos.
+        /// This returns how many CL entries the XMP profile profile_index holds. Use that count to bound
+        /// cl_index in GetSPDModuleXMPProfileCLInfos.
         /// </summary>
-        public static int GetSPDModuleXMPProfileNumberOfCL(int spd_index, int int_0)
+        public static int GetSPDModuleXMPProfileNumberOfCL(int spd_index, int profile_index)
         {
             if (OsVersion.Is64Bit())
             {
-                return pSDK.GetSPDModuleXMPProfileNumberOfCL(spd_index, int_0);
+                return pSDK.GetSPDModuleXMPProfileNumberOfCL(spd_index, profile_index);
             }
-            return pSDK_X86.GetSPDModuleXMPProfileNumberOfCL(spd_index, int_0);
+            return pSDK_X86.GetSPDModuleXMPProfileNumberOfCL(spd_index, profile_index);
         }
 
         /// <summary>
-        /// int_0 picks the XMP profile and int_1 picks the CL entry within it. frequency and CL
+        /// profile_index picks the XMP profile and cl_index picks the CL entry within it. frequency and CL
         /// receive that pair.
         /// </summary>
-        public static void GetSPDModuleXMPProfileCLInfos(int spd_index, int int_0, int int_1, ref float frequency, ref float CL)
+        public static void GetSPDModuleXMPProfileCLInfos(int spd_index, int profile_index, int cl_index, ref float frequency, ref float CL)
         {
             if (OsVersion.Is64Bit())
             {
-                pSDK.GetSPDModuleXMPProfileCLInfos(spd_index, int_0, int_1, ref frequency, ref CL);
+                pSDK.GetSPDModuleXMPProfileCLInfos(spd_index, profile_index, cl_index, ref frequency, ref CL);
                 return;
             }
-            pSDK_X86.GetSPDModuleXMPProfileCLInfos(spd_index, int_0, int_1, ref frequency, ref CL);
+            pSDK_X86.GetSPDModuleXMPProfileCLInfos(spd_index, profile_index, cl_index, ref frequency, ref CL);
         }
 
         /// <summary>
         /// This returns how many EPP profiles the module has, and fills epp_revision. Use the count
-        /// to bound int_0 in GetSPDModuleEPPProfileInfos.
+        /// to bound profile_index in GetSPDModuleEPPProfileInfos.
         /// </summary>
         public static int GetSPDModuleNumberOfEPPProfiles(int spd_index, ref int epp_revision)
         {
@@ -710,18 +710,18 @@ namespace DriverEasyWPF.Utils.CPUID
             return pSDK_X86.GetSPDModuleNumberOfEPPProfiles(spd_index, ref epp_revision);
         }
 
-        public static void GetSPDModuleEPPProfileInfos(int spd_index, int int_0, ref float frequency, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC, ref float nominal_voltage)
+        public static void GetSPDModuleEPPProfileInfos(int spd_index, int profile_index, ref float frequency, ref float CL, ref float profileRCD, ref float profileRAS, ref float profileRP, ref float profileRC, ref float nominal_voltage)
         {
             if (OsVersion.Is64Bit())
             {
-                pSDK.GetSPDModuleEPPProfileInfos(spd_index, int_0, ref frequency, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC, ref nominal_voltage);
+                pSDK.GetSPDModuleEPPProfileInfos(spd_index, profile_index, ref frequency, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC, ref nominal_voltage);
                 return;
             }
-            pSDK_X86.GetSPDModuleEPPProfileInfos(spd_index, int_0, ref frequency, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC, ref nominal_voltage);
+            pSDK_X86.GetSPDModuleEPPProfileInfos(spd_index, profile_index, ref frequency, ref CL, ref profileRCD, ref profileRAS, ref profileRP, ref profileRC, ref nominal_voltage);
         }
 
         /// <summary>
-        /// This returns how many standard profiles the module has. Use the count to bound int_0 in
+        /// This returns how many standard profiles the module has. Use the count to bound profile_index in
         /// GetSPDModuleProfileInfos.
         /// </summary>
         public static int GetSPDModuleNumberOfProfiles(int spd_index)
@@ -733,14 +733,14 @@ namespace DriverEasyWPF.Utils.CPUID
             return pSDK_X86.GetSPDModuleNumberOfProfiles(spd_index);
         }
 
-        public static void GetSPDModuleProfileInfos(int spd_index, int int_0, ref float frequency, ref float CL, ref float nominal_voltage)
+        public static void GetSPDModuleProfileInfos(int spd_index, int profile_index, ref float frequency, ref float CL, ref float nominal_voltage)
         {
             if (OsVersion.Is64Bit())
             {
-                pSDK.GetSPDModuleProfileInfos(spd_index, int_0, ref frequency, ref CL, ref nominal_voltage);
+                pSDK.GetSPDModuleProfileInfos(spd_index, profile_index, ref frequency, ref CL, ref nominal_voltage);
                 return;
             }
-            pSDK_X86.GetSPDModuleProfileInfos(spd_index, int_0, ref frequency, ref CL, ref nominal_voltage);
+            pSDK_X86.GetSPDModuleProfileInfos(spd_index, profile_index, ref frequency, ref CL, ref nominal_voltage);
         }
 
         /// <summary>
