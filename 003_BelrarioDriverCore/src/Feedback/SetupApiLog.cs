@@ -87,8 +87,8 @@ namespace Belrario.Driver.Core.Feedback
                 string windowDir = Environment.ExpandEnvironmentVariables("%SystemRoot%");
 
                 // setupapi.log
-                string fileName_2 = "setupapi.log";
-                file = new FileInfo(Path.Combine(windowDir, fileName_2));
+                fileName = "setupapi.log";
+                file = new FileInfo(Path.Combine(windowDir, fileName));
                 if (file.Exists)
                 {
                     this._files.Add(file);
