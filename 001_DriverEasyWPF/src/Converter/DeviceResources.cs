@@ -112,7 +112,7 @@ namespace DriverEasyWPF.Converter
                 return false;
             }
             FBufForRes = IntPtr.Zero;
-            if (TypR != 1u && TypR != 2u && TypR != 3u && TypR != 4u)
+            if (TypR != ResType_Mem && TypR != ResType_IO && TypR != ResType_DMA && TypR != ResType_IRQ)
             {
                 resourceType = TypR;
                 isOpen = true;
@@ -182,11 +182,11 @@ namespace DriverEasyWPF.Converter
             // Flag 2 asks for the allocated configuration first; if the device has none
             // (CR_NO_MORE_LOG_CONF, 14), flag 3 falls back to the boot configuration.
             uint num = CM_Get_First_Log_Conf(ref logConf, (uint)value.DevInst, 2u);
-            if (num == 14u)
+            if (num == CR_NO_MORE_LOG_CONF)
             {
                 num = CM_Get_First_Log_Conf(ref logConf, (uint)value.DevInst, 3u);
             }
-            if (num != 0u)
+            if (num != CR_SUCCESS)
             {
                 SetupDiDestroyDeviceInfoList(deviceInfoSet);
                 resourceType = TypR;
@@ -202,7 +202,7 @@ namespace DriverEasyWPF.Converter
             // On success resDes holds the first descriptor of the requested type and logConf and
             // deviceInfoSet stay set for later reads.
             num = CM_Get_Next_Res_Des(ref resDes, logConf, TypR, 0u, 0u);
-            if (num == 0u)
+            if (num == CR_SUCCESS)
             {
                 resourceType = TypR;
                 isOpen = true;
@@ -275,7 +275,7 @@ namespace DriverEasyWPF.Converter
                 return -2;
             }
             uint num = CM_Get_Res_Des_Data_Size(ref value, resDes, 0u);
-            if (num != 0u)
+            if (num != CR_SUCCESS)
             {
                 NextResExist = false;
                 return -3;
@@ -285,11 +285,11 @@ namespace DriverEasyWPF.Converter
             num = CM_Get_Res_Des_Data(resDes, FBufForRes, resDataSize, 0u);
             // CR_BUFFER_SMALL (26) returns without setting NextResExist and without advancing the
             // cursor.
-            if (num == 26u)
+            if (num == CR_BUFFER_SMALL)
             {
                 return -4;
             }
-            if (num != 0u)
+            if (num != CR_SUCCESS)
             {
                 NextResExist = false;
                 return -5;
@@ -298,7 +298,7 @@ namespace DriverEasyWPF.Converter
             // The next descriptor is fetched before the current handle is freed, because it is
             // found relative to the current one.
             num = CM_Get_Next_Res_Des(ref nextResDes, resDes, resourceType, 0u, 0u);
-            if (num == 0u)
+            if (num == CR_SUCCESS)
             {
                 NextResExist = true;
                 CM_Free_Res_Des_Handle(resDes);
