@@ -41,9 +41,6 @@ namespace Belrario.Driver.Core.Domain
         [DllImport("setupapi.dll", SetLastError = true, CharSet=CharSet.Ansi, ExactSpelling = true)]
         static extern IntPtr SetupDiLoadClassIcon(ref STRUCT_GUID guid_struct, out IntPtr hIcon, out IntPtr iconIndex);
 
-        [DllImport("user32.dll", SetLastError = true)]
-        private static extern bool DestroyIcon(IntPtr hIcon);
-
         [DllImport("setupapi.dll", EntryPoint = "SetupDiGetClassDescription")]
         private static extern Boolean SetupDiGetClassDescription(ref STRUCT_GUID guid_struct, System.Text.StringBuilder classDescription,
             int classDescriptionSize, UInt32 requriedSize);
@@ -98,13 +95,7 @@ namespace Belrario.Driver.Core.Domain
 
                 if (iResult > 0)
                 {
-                    Icon icon;
-                    using (Icon wrapper = Icon.FromHandle(iconPtr))
-                    {
-                        icon = (Icon)wrapper.Clone();
-                    }
-                    DestroyIcon(iconPtr);
-                    return icon;
+                    return WinDDK.ToOwnedIcon(iconPtr);
                 }
 
                 return null;

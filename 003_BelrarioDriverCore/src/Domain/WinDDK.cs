@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -49,7 +50,22 @@ namespace Belrario.Driver.Core.Domain
         public static extern bool SetupDiLoadClassIcon(ref WIN_GUID classGuid, out IntPtr largeIcon, out IntPtr miniIconIndex);
 
         [DllImport("user32.dll", SetLastError = true)]
-        public static extern bool DestroyIcon(IntPtr hIcon);
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
+        /// <summary>
+        /// A copy of an icon that a setup API loaded, which owns its own handle; the loaded handle is
+        /// destroyed, since Icon.FromHandle does not take ownership of it.
+        /// </summary>
+        public static Icon ToOwnedIcon(IntPtr iconHandle)
+        {
+            Icon icon;
+            using (Icon wrapper = Icon.FromHandle(iconHandle))
+            {
+                icon = (Icon)wrapper.Clone();
+            }
+            DestroyIcon(iconHandle);
+            return icon;
+        }
 
         [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern bool SetupCopyOEMInf(string sourceInfFileName, string oemSourceMediaLocation, OemSourceMediaType oemSourceMediaType,

@@ -102,13 +102,8 @@ namespace Belrario.Driver.Core.Tools.Common
                 IntPtr smallIcon;
                 if (WinDDK.SetupDiLoadClassIcon(ref guid, out largeIcon, out smallIcon))
                 {
-                    // Only the large icon is used. Icon.FromHandle does not take ownership of the
-                    // handle, so a copy is kept and the loaded handle destroyed.
-                    using (Icon wrapper = Icon.FromHandle(largeIcon))
-                    {
-                        icon = (Icon)wrapper.Clone();
-                    }
-                    WinDDK.DestroyIcon(largeIcon);
+                    // Only the large icon is used.
+                    icon = WinDDK.ToOwnedIcon(largeIcon);
                 }
             }
             catch (Exception)
