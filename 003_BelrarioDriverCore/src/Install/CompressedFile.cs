@@ -112,6 +112,22 @@ namespace Belrario.Driver.Core.Install
         protected abstract void ExtractFile();
 
         /// <summary>
+        /// Runs an extracting program, without a window, and waits for it to end.
+        /// </summary>
+        protected static void RunAndWait(string fileName, string arguments)
+        {
+            using (System.Diagnostics.Process p = new System.Diagnostics.Process())
+            {
+                p.StartInfo.FileName = fileName;
+                p.StartInfo.Arguments = arguments;
+                p.StartInfo.UseShellExecute = false;
+                p.StartInfo.CreateNoWindow = true;
+                p.Start();
+                p.WaitForExit();
+            }
+        }
+
+        /// <summary>
         /// 清空解压目录
         /// </summary>
         private void EmptyExtractDir()

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 
 namespace Belrario.Driver.Core.Install
@@ -12,15 +11,7 @@ namespace Belrario.Driver.Core.Install
 
         protected override void ExtractFile()
         {
-            using (Process p = new Process())
-            {
-                p.StartInfo.FileName = "unrar.exe";
-                p.StartInfo.Arguments = " x -y \"" + FileInfo.FullName + "\" \"" + ExtractDir.FullName + "\"";
-                p.StartInfo.UseShellExecute = false;
-                p.StartInfo.CreateNoWindow = true;
-                p.Start();
-                p.WaitForExit();
-            }
+            RunAndWait("unrar.exe", " x -y \"" + FileInfo.FullName + "\" \"" + ExtractDir.FullName + "\"");
         }
     }
 }
