@@ -450,8 +450,8 @@ namespace DriverEasyWPF
                     Version v = new Version(About.AssemblyVersion);
                     UIUtil.open_web_page_with_language(DeUrlManager.POST_UPDATE_URL + v.ToString());
                 }
+                Close();
             }
-            Close();
 		}
 		#endregion
 
