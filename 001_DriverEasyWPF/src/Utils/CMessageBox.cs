@@ -4,9 +4,9 @@ using DriverEasyWPF.Views;
 namespace DriverEasyWPF.Utils
 {
 	/// <summary>
-	/// Static entry points for the styled dialog. Every method takes the same steps: build a
-	/// CMessageBoxWindow on the UI thread, set text, caption, icon, buttons and focus, show it
-	/// through the dispatcher, then return its Result. The Show overloads display the window
+	/// Static entry points for the styled dialog. Every method takes the same steps in one
+	/// dispatcher call on the UI thread: build a CMessageBoxWindow, set text, caption, icon,
+	/// buttons and focus, and show it; then it returns its Result. The Show overloads display the window
 	/// themselves. The decorator methods hand it to WaitingWindowHelper together with the main
 	/// window and a BusyDecorator. When adding an enum value, keep the button and focus mappings
 	/// identical across all methods.
@@ -21,15 +21,15 @@ namespace DriverEasyWPF.Utils
 		{
 			DriverEasyWPF.Views.CMessageBoxWindow cmessageBoxWindow = null;
 
-			// The window is a WPF object bound to the thread that creates it, so it is built on
-			// the application's dispatcher thread. Invoke is synchronous: it returns only after
-			// the delegate has run, so the variable is assigned before the next line reads it.
-			// When the caller is already on the UI thread, the delegate runs inline.
+			// The window is a WPF object bound to the thread that creates it, so it is built,
+			// filled and shown on the application's dispatcher thread, whichever thread calls.
+			// Invoke is synchronous: it returns only after the delegate has run, so Result is
+			// read after the dialog has closed. When the caller is already on the UI thread, the
+			// delegate runs inline.
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 
@@ -38,8 +38,6 @@ namespace DriverEasyWPF.Utils
 
 			// ShowDialog blocks until the window closes, so the Result returned below is read
 			// after the user has answered.
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 
 				cmessageBoxWindow.ShowDialog();
 
@@ -61,15 +59,12 @@ namespace DriverEasyWPF.Utils
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
 			cmessageBoxWindow.messagebox_title_default = caption;
 			cmessageBoxWindow.btn_ok_Visibility = Visibility.Visible;
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				// Runs after text and caption are assigned and before the dialog is shown, inside
 				// the same dispatcher call as the show.
 				cmessageBoxWindow.set_name_for_ga();
@@ -92,7 +87,6 @@ namespace DriverEasyWPF.Utils
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 
@@ -138,8 +132,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 
 				cmessageBoxWindow.ShowDialog();
 
@@ -160,7 +152,6 @@ namespace DriverEasyWPF.Utils
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
@@ -204,8 +195,6 @@ namespace DriverEasyWPF.Utils
 			}
 
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				// All three run in one dispatcher call, after every property above is set.
 				// show_dialog_with_ga comes last.
 				cmessageBoxWindow.send_ga_exception();
@@ -228,7 +217,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.tbHintVisibility = Visibility.Visible;
 			// textBlock is bold in every hint overload except the two restart methods and the
@@ -278,8 +266,6 @@ namespace DriverEasyWPF.Utils
 			}
 
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				cmessageBoxWindow.send_ga_exception();
 				cmessageBoxWindow.set_name_for_ga();
 
@@ -301,7 +287,6 @@ namespace DriverEasyWPF.Utils
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
@@ -367,8 +352,6 @@ namespace DriverEasyWPF.Utils
 			}
 
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				cmessageBoxWindow.send_ga_exception();
 				cmessageBoxWindow.set_name_for_ga();
 
@@ -389,7 +372,6 @@ namespace DriverEasyWPF.Utils
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			// Owner is assigned before the dialog is shown. WPF rejects an owner window that has
 			// never been shown, and null leaves the dialog unowned.
@@ -455,8 +437,6 @@ namespace DriverEasyWPF.Utils
 			}
 
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				cmessageBoxWindow.send_ga_exception();
 				cmessageBoxWindow.set_name_for_ga();
 
@@ -476,7 +456,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.Owner = Owner;
 			cmessageBoxWindow.textBlock.FontWeight = FontWeights.Bold;
@@ -543,8 +522,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				cmessageBoxWindow.send_ga_exception();
 				cmessageBoxWindow.set_name_for_ga();
 
@@ -566,7 +543,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.Owner = Owner;
 			cmessageBoxWindow.textBlock.FontWeight = FontWeights.Bold;
@@ -674,8 +650,6 @@ namespace DriverEasyWPF.Utils
 			}
 
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				cmessageBoxWindow.send_ga_exception();
 				cmessageBoxWindow.set_name_for_ga();
 
@@ -697,7 +671,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
@@ -789,8 +762,6 @@ namespace DriverEasyWPF.Utils
 			}
 
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				cmessageBoxWindow.send_ga_exception();
 				cmessageBoxWindow.set_name_for_ga();
 
@@ -812,7 +783,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.tbHintVisibility = Visibility.Visible;
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
@@ -859,8 +829,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				// A new WaitingWindowHelper is made for each call. Result is read as soon as this
 				// Invoke returns, so it holds the user's choice only if OpenWaitingWindowsThreads
 				// returns after the dialog has closed.
@@ -883,7 +851,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			// The hint rows are shown only for non-empty text, and null or "" leaves them hidden.
 			// The other hint overloads make the hint row visible unconditionally.
@@ -1014,8 +981,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				// This call passes CenterOwner, while the other decorator methods use the helper
 				// overload without a startup location.
@@ -1036,14 +1001,11 @@ namespace DriverEasyWPF.Utils
             {
                 cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-            }));
 
             cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 
             cmessageBoxWindow.btn_ok_Visibility = Visibility.Visible;
 
-            Application.Current.Dispatcher.Invoke(new Action(() =>
-            {
                 WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
                 waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1064,15 +1026,12 @@ namespace DriverEasyWPF.Utils
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
 			cmessageBoxWindow.messagebox_title_default = caption;
 			cmessageBoxWindow.btn_ok_Visibility = Visibility.Visible;
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1093,7 +1052,6 @@ namespace DriverEasyWPF.Utils
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 
@@ -1147,8 +1105,6 @@ namespace DriverEasyWPF.Utils
                     break;
             }
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1168,7 +1124,6 @@ namespace DriverEasyWPF.Utils
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
 
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
@@ -1220,8 +1175,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1241,7 +1194,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.tbHintVisibility = Visibility.Visible;
 			cmessageBoxWindow.textBlock.FontWeight = FontWeights.Bold;
@@ -1296,8 +1248,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1317,7 +1267,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
@@ -1394,8 +1343,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1414,7 +1361,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.textBlock.FontWeight = FontWeights.Bold;
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
@@ -1525,8 +1471,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1547,7 +1491,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 			// Index 0 sets textBlock, 1 sets textBlock1 and 2 sets the title size. Extra entries
 			// are ignored, and a null array throws on Length.
 			for (int i = 0; i < fontSizeArray.Length; i++)
@@ -1705,8 +1648,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1726,7 +1667,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
@@ -1837,8 +1777,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
@@ -1858,7 +1796,6 @@ namespace DriverEasyWPF.Utils
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				cmessageBoxWindow = new DriverEasyWPF.Views.CMessageBoxWindow();
-			}));
 
 			cmessageBoxWindow.MessageBoxText = cmessageBoxText;
 			cmessageBoxWindow.messagebox_title = caption;
@@ -1970,8 +1907,6 @@ namespace DriverEasyWPF.Utils
 					break;
 			}
 
-			Application.Current.Dispatcher.Invoke(new Action(() =>
-			{
 				WaitingWindowHelper waitingWindowHelper = new WaitingWindowHelper();
 				waitingWindowHelper.OpenWaitingWindowsThreads(cmessageBoxWindow, mainWindow, busyr);
 
