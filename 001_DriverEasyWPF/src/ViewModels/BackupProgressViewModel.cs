@@ -334,10 +334,11 @@ namespace DriverEasyWPF.ViewModels
                 this.ifPartitionBackup = true;
             }
             // CompressedFileFolder is derived from backupRootDir, so it must be read before
-            // backupRootDir is reassigned below.
+            // backupRootDir is reassigned below; the reassignment comes before the folder is
+            // emptied, so that completion cleans the working folder even when emptying it fails.
             DirectoryInfo emptyFolderInfo = new DirectoryInfo(CompressedFileFolder);
-            Belrario.Driver.Core.Tools.Common.Util.EmptyFolder(emptyFolderInfo);//打包之前清空压缩文件夹
             backupRootDir = emptyFolderInfo.FullName;//压缩文件放到备份目录下的Zip里，backupRootDir变成backup/zip文件夹路径
+            Belrario.Driver.Core.Tools.Common.Util.EmptyFolder(emptyFolderInfo);//打包之前清空压缩文件夹
             int categoryIndex = 0;
             foreach (string key in this.backupDrivers.Keys)
             {
