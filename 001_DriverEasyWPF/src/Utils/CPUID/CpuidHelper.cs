@@ -23,9 +23,10 @@ namespace DriverEasyWPF.Utils.CPUID
 
         /// <summary>
         /// This is the setup entry point. It must run before any query and before CloseCpuidSDK,
-        /// because every other member dereferences the instance it creates.
+        /// because every other member dereferences the instance it creates. It returns false when
+        /// the library could not be initialised; then no query may follow.
         /// </summary>
-        public static void Main()
+        public static bool Main()
         {
             bool flag = false;
             int error_code = 0;
@@ -34,19 +35,20 @@ namespace DriverEasyWPF.Utils.CPUID
             string error_message = string.Empty;
             if (OsVersion.Is64Bit())
             {
-                Use64BitCPUID(flag, ref error_code, ref extended_error_code, error_message, ref dll_version);
+                Use64BitCPUID(ref flag, ref error_code, ref extended_error_code, ref error_message, ref dll_version);
             }
             else
             {
-                Use32BitCPUID(flag, ref error_code, ref extended_error_code, error_message, ref dll_version);
+                Use32BitCPUID(ref flag, ref error_code, ref extended_error_code, ref error_message, ref dll_version);
             }
+            return flag;
         }
 
         /// <summary>
         /// This creates the 64-bit instance and initialises it. Calling it again replaces pSDK
         /// without closing the previous instance.
         /// </summary>
-        public static void Use64BitCPUID(bool success, ref int error_code, ref int extended_error_code, string error_message, ref int dll_version)
+        public static void Use64BitCPUID(ref bool success, ref int error_code, ref int extended_error_code, ref string error_message, ref int dll_version)
         {
             pSDK = new CPUIDSDK();
             // Each call overwrites success, so only the Init result decides whether the version is
@@ -113,7 +115,7 @@ namespace DriverEasyWPF.Utils.CPUID
         /// This creates the 32-bit instance and initialises it. Calling it again replaces pSDK_X86
         /// without closing the previous instance.
         /// </summary>
-        public static void Use32BitCPUID(bool success, ref int error_code, ref int extended_error_code, string error_message, ref int dll_version)
+        public static void Use32BitCPUID(ref bool success, ref int error_code, ref int extended_error_code, ref string error_message, ref int dll_version)
         {
             pSDK_X86 = new CPUIDSDK_X86();
             // Each call overwrites success, so only the Init result decides whether the version is

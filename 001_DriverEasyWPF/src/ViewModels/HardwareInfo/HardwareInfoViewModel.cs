@@ -15,8 +15,11 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
         public HardwareInfoViewModel()
         {
             // The SDK has to be initialized first, because every later Init or Set call reads
-            // through CpuidHelper.
-            InitDll();
+            // through CpuidHelper; when it can't be, nothing is read through it.
+            if (!InitDll())
+            {
+                return;
+            }
             Init_TimerRefreshInfo();
             // The overview is built before the CPU section. It reads the processor specification
             // through the field overviewProcessorIndex, which is always 0 here.
@@ -31,9 +34,9 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
         #region Overview
 
         private int overviewProcessorIndex;
-        private void InitDll()
+        private bool InitDll()
         {
-            CpuidHelper.Main();
+            return CpuidHelper.Main();
         }
 
         private Overview overview;
