@@ -740,6 +740,7 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
         private void InitSpd()
         {
             SpdViewModel = new SpdViewModel();
+            SpdViewModel.ChangeSpdCommand.ExecuteAction = (new Action<object>(ChangeSpd));
             for (int i = 0; i < CpuidHelper.GetNumberOfSPDModules(); i++)
             {
                 // Module entries are numbered from 1 for display while keeping the zero-based
@@ -749,13 +750,24 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
             SetSpdInfo();
         }
 
+        /// <summary>
+        /// Fills a fresh Spd for the chosen module, so that nothing of the one shown before stays.
+        /// </summary>
+        private void ChangeSpd(object o)
+        {
+            var comboBoxWithCommand = o as Models.ComboBoxWithCommand;
+            SpdViewModel.CurSpdIndex = Convert.ToInt32(comboBoxWithCommand.SelectedValue);
+            SpdViewModel.Spd = new Spd();
+            SetSpdInfo();
+        }
+
         private void SetSpdInfo()
         {
             string sValue;
             int iValue;
 
-            // Only the module at CurSpdIndex is filled. Nothing here reacts to a later change of
-            // the selection.
+            // Only the module at CurSpdIndex is filled; ChangeSpd calls this again when another
+            // module is chosen.
             int iSPDSelection = SpdViewModel.CurSpdIndex;
 
             SpdViewModel.Spd.Type = CpuidHelper.GetSPDModuleType(iSPDSelection).ToString();

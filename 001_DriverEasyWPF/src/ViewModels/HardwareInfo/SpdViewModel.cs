@@ -66,6 +66,7 @@ namespace DriverEasyWPF.ViewModels.HardwareInfo
         {
             Spd = new Spd();
             SpdNumList = new List<SelectionItem>();
+            ChangeSpdCommand = new DelegateCommand();
         }
     }
 }
