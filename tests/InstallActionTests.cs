@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Belrario.Driver.Core.Domain;
 using Install = Belrario.Driver.Core.Install;
@@ -88,6 +89,30 @@ namespace Belrario.Tests
 
                 Assert.Single(run.Messages);
                 Assert.Equal(new[] { Id + "\t1\t" }, File.ReadAllLines(run.DeviceList));
+            }
+        }
+
+        [Fact]
+        public void AnInfDownloadThatFailsOnOneOfItsDevicesIsAFailedInstall()
+        {
+            using (DriverInstallRun run = new DriverInstallRun(Id + "\t1\t"))
+            {
+                Write(run, "net.inf", DriverInstallRun.Inf(Id));
+                // The first device is not on the machine; the second one, which comes later, takes the INF.
+                DriverFile driverFile = new DriverFile { IsInfstru = true, InfFileLocalPath = run.Folder, Drivers = new List<NtordeVik>() };
+                foreach (string id in new[] { "PCI\\VEN_10EC&DEV_8136", Id })
+                    driverFile.Drivers.Add(new NtordeVik { Name = id, MatchedDeviceId = id, MatchedDevice = new Device { HardwareIdArray = new[] { id }, CompatibleIds = new string[0], IsPlug = true } });
+                Install.StartInstallDriver install = new Install.StartInstallDriver(driverFile.IsInfstru, driverFile);
+                Install.CompletedEventArgsI completed = null;
+                ManualResetEvent done = new ManualResetEvent(false);
+                install.ProgressChanged += delegate { };
+                install.Completed += (sender, e) => { completed = e; done.Set(); };
+
+                install.Start();
+
+                Assert.True(done.WaitOne(30000));
+                Assert.Equal(new[] { Id + "\t1\toem0.inf" }, File.ReadAllLines(run.DeviceList));
+                Assert.Equal(Install.CompletedStateI.InstallSuccessful, completed.State);
             }
         }
 

@@ -131,9 +131,8 @@ namespace Belrario.Driver.Core.Install
 
                     if (!ok)
                     {
-                        // _bInstallSucceed holds only the result of the most recent attempt. A
-                        // later success can hide an earlier failure, and a later failure can hide
-                        // an earlier success.
+                        // _bInstallSucceed holds the result of this attempt; a failure that goes
+                        // into the error text fails the whole install after the loop.
                         _bInstallSucceed = false;
 
                         // The last Win32 error has to be read right after the failed call, before
@@ -200,6 +199,11 @@ namespace Belrario.Driver.Core.Install
                     // name goes out as user state.
                     progressValue += progressChangedPercentage;
                 }
+            }
+            // Every failed attempt added to the error text, so a later success hides none of them.
+            if (errorMsgDetail.Length > 0)
+            {
+                _bInstallSucceed = false;
             }
             // The error text is only passed on when the overall result is a failure that was not
             // caused by an empty INF list.
