@@ -6,9 +6,9 @@ namespace DriverEasyWPF.Utils
 	/// <summary>
 	/// Static entry points for the styled dialog. Every method takes the same steps in one
 	/// dispatcher call on the UI thread: build a CMessageBoxWindow, set text, caption, icon,
-	/// buttons and focus, and show it; then it returns its Result. The Show overloads display the window
-	/// themselves. The decorator methods hand it to WaitingWindowHelper together with the main
-	/// window and a BusyDecorator. When adding an enum value, keep the button and focus mappings
+	/// buttons and focus, and show it; then it returns its Result. The Show overloads display
+	/// the window themselves. The decorator methods hand it to WaitingWindowHelper together with
+	/// the main window and a BusyDecorator. When adding an enum value, keep the button and focus mappings
 	/// identical across all methods.
 	/// </summary>
 	public class CMessageBox
